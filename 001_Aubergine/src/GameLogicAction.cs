@@ -1,0 +1,5 @@
+/// <summary>
+/// What a game-logic action handler receives.
+/// </summary>
+public class GameLogicAction {
+}

@@ -1,0 +1,9 @@
+namespace Networking
+{
+	/// <summary>
+	/// What the packet event handlers pass.
+	/// </summary>
+	public class Packet
+	{
+	}
+}
