@@ -11,6 +11,7 @@ public class CurrentGunUI : MonoBehaviour {
         gunText = GameObject.Find( "Gun Text" ).GetComponent<TextMesh>();
         GameObject.Find( "Health Text" ).GetComponent<MeshRenderer>().enabled = true;
         GameObject.Find( "Gun Text" ).GetComponent<MeshRenderer>().enabled = true;
+        SendMessage( "ShowValues" );
 	}
 	
 	void Update () {

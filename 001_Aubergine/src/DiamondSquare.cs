@@ -77,6 +77,8 @@ public class DiamondSquare : HeightMapGenerator {
 			pow/=2;
 			rand*=hVal;
 		}
+		//rescan min/max and report the new map.
+		base.Generate();
 	}
 	
 	/// <summary>

@@ -155,6 +155,7 @@ public class DropGuns : MonoBehaviour
     public void SetPlayerRef(InitInfo info)
     {
         playerRef = info.player;
+        dropping = true;
     }
 
     private void SwapElements(List<GameObject> list, int a, int b)

@@ -57,7 +57,7 @@ public class PerlinMap : HeightMapGenerator
 		{
 			for (int x = 0; x < this.Width; ++x)
 			{
-				this.SetHeightValue(x, y, 0.1f);
+				this.SetHeightValue(x, y, (float)combinedMap.GetValue((double)x / this.Width + Translate.x, 0.0, (double)y / this.Height + Translate.y));
 			}
 		}
 		

@@ -37,6 +37,7 @@ namespace UnityEngine
 			fixedAccumulator = 0f;
 			Time.Reset();
 			Input.Reset();
+			Physics.Reset();
 			Application.loadedLevelName = "";
 		}
 
