@@ -638,7 +638,7 @@ public partial class RoadGraph {
 		Vector2 disNext = next.n.position - vcurr.n.position;
 		// convex tracks whether the current best turns right of the incoming direction; the test
 		// for accepting a candidate changes with that side.
-		bool convex = DotPerp(disNext, disPrev) < 0;
+		bool convex = DotPerp(disNext, disPrev) <= 0;
 		foreach(MCBData.MCBNode node in vcurr.adj) {
 			if (node==vprev) { continue; }
 			Vector2 difference = node.n.position - vcurr.n.position;

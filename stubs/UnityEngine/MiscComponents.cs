@@ -60,6 +60,7 @@ namespace UnityEngine
 
 	public class GUITexture : Behaviour
 	{
+		public Texture texture;
 		public Rect pixelInset;
 	}
 

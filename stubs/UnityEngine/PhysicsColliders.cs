@@ -253,8 +253,8 @@ namespace UnityEngine
 			{
 				if (ReferenceEquals(value, mesh)) return;
 				mesh = value;
-				vertices = value == null || value.vertices == null ? new Vector3[0] : (Vector3[])value.vertices.Clone();
-				triangles = value == null || value.triangles == null ? new int[0] : (int[])value.triangles.Clone();
+				vertices = value == null ? new Vector3[0] : value.vertices;
+				triangles = value == null ? new int[0] : value.triangles;
 				localMin = localMax = vertices.Length > 0 ? vertices[0] : Vector3.zero;
 				foreach (Vector3 v in vertices) {
 					localMin = new Vector3(Mathf.Min(localMin.x, v.x), Mathf.Min(localMin.y, v.y), Mathf.Min(localMin.z, v.z));

@@ -108,6 +108,8 @@ namespace UnityEngine
 		float length;
 		[NonSerialized] bool playing;
 
+		/// <summary>An empty movie: no size, no duration.</summary>
+		public MovieTexture() { }
 		/// <summary>The host's (not Unity's): a movie of that size and duration in seconds.</summary>
 		public MovieTexture(int width, int height, float duration)
 		{
