@@ -263,6 +263,7 @@ public class IntegratedEnemyMovement : MonoBehaviour
 	public void Init()
 	{
 		myTransform = transform;
+		InitCity();
 		
 		wanderGraph = GameObject.FindGameObjectWithTag("CityManager").GetComponent<CityGraphManagerScript>().cityGraph;
 		

@@ -38,6 +38,7 @@ namespace UnityEngine
 			Time.Reset();
 			Input.Reset();
 			Physics.Reset();
+			AudioListener.volume = 1f;
 			Application.loadedLevelName = "";
 		}
 
