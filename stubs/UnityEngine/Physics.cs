@@ -68,10 +68,27 @@ namespace UnityEngine
 
 		// The pairs in contact at the end of the last step.
 		static List<Contact> contacts = new List<Contact>();
+		// The project's layer collision matrix: the layer pairs that never touch.
+		static HashSet<int> ignoredLayers = new HashSet<int>();
+
+		public static void IgnoreLayerCollision(int layer1, int layer2) { IgnoreLayerCollision(layer1, layer2, true); }
+		public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore)
+		{
+			int key = Mathf.Min(layer1, layer2) * 32 + Mathf.Max(layer1, layer2);
+			if (ignore) ignoredLayers.Add(key);
+			else ignoredLayers.Remove(key);
+		}
+
+		static bool Ignored(Collider a, Collider b)
+		{
+			int la = a.gameObject.layer, lb = b.gameObject.layer;
+			return ignoredLayers.Contains(Mathf.Min(la, lb) * 32 + Mathf.Max(la, lb));
+		}
 
 		internal static void Reset()
 		{
 			contacts.Clear();
+			ignoredLayers.Clear();
 			gravity = new Vector3(0f, -9.81f, 0f);
 		}
 
@@ -201,7 +218,7 @@ namespace UnityEngine
 					if (!moves[i] && !moves[j]) continue;
 					Collider a = all[i], b = all[j];
 					Rigidbody ra = bodies[i], rb = bodies[j];
-					if (ra != null && ra == rb) continue;
+					if (ra != null && ra == rb || Ignored(a, b)) continue;
 					if (a.isTrigger || b.isTrigger) {
 						if (Overlaps(a, bounds[i], b, bounds[j])) now.Add(new Contact { a = a, b = b, trigger = true });
 						continue;
