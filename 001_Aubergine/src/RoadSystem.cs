@@ -14,7 +14,8 @@ public class RoadSystem : MonoBehaviour {
 	public int rows = 5;
 	public float spacing = 20.0f;
 	// Highways get a low node every pathSpacing or a little less. Cells seed their streets from
-	// these, so pathSpacing must stay below spacing.
+	// these and end them on them, so it must stay below spacing and near the cells' segment
+	// length: at 4 with the industrial preset, streets slip between the nodes and never stop.
 	public float pathSpacing = 2.0f;
 	public float groundLevel = 0.0f;
 
