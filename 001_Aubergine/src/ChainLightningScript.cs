@@ -59,12 +59,12 @@ public class ChainLightningScript : BulletBase
 	public override void Update () 
 	{
 		base.Update ();
-		// When a target is destroyed these lines run before the null check below.
-		GetComponent<LineRenderer>().SetPosition(0, source.transform.position);
-		GetComponent<LineRenderer>().SetPosition(1, target.transform.position);
-
+		// The line follows the target only while there is one: the last link has none, and a
+		// target can be destroyed.
 		if(target != null)
 		{
+			GetComponent<LineRenderer>().SetPosition(0, source.transform.position);
+			GetComponent<LineRenderer>().SetPosition(1, target.transform.position);
 			// Continuous damage, damage per second scaled by the frame time.
 			target.GetComponent<HealthScript>().TakeDamage(damage * Time.deltaTime);
 		}

@@ -142,6 +142,7 @@ public class GravityBullet : BulletBase
 	/// </summary>
 	protected override void OnDestroy()
 	{
+		base.OnDestroy();
 		if (cam)
 		{
 			cam.GetComponent<SwirlScript>().RemoveSwirl(swirl);

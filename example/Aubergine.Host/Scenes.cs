@@ -371,7 +371,6 @@ public static class Scenes
 	{
 		GameObject b = Engine.Prefab(name);
 		b.layer = LayerMask.NameToLayer("Bullets");
-		b.transform.localScale = Vector3.one * 0.3f;
 		return b;
 	}
 
@@ -379,6 +378,7 @@ public static class Scenes
 	static GameObject Projectile(string name)
 	{
 		GameObject b = Bullet(name);
+		b.transform.localScale = Vector3.one * 0.3f;
 		Shape(b);
 		b.AddComponent<Rigidbody>().useGravity = false;
 		b.AddComponent<SphereCollider>();
