@@ -346,11 +346,11 @@ public class IntegratedEnemyMovement : MonoBehaviour
 			next = next.neighbors[Random.Range(0, next.neighbors.Count)];
 			// With more than one neighbour it redraws until it avoids the waypoint it came from;
 			// dead ends may go back.
-			if (next.neighbors.Count > 1)
+			if (temp.neighbors.Count > 1)
 			{
 				while (next.Equals(previous))
 				{
-					next = next.neighbors[Random.Range(0, next.neighbors.Count)];
+					next = temp.neighbors[Random.Range(0, temp.neighbors.Count)];
 				}
 			}
 

@@ -179,11 +179,13 @@ public static class Scenes
 		GameObject p = Engine.Prefab("Player");
 		p.tag = "Player";
 		p.layer = LayerMask.NameToLayer("Player");
-		// The project's layer collision matrix: shots pass through their own side and each other.
-		int bullets = LayerMask.NameToLayer("Bullets");
+		// The project's layer collision matrix: shots pass through their own side and each other,
+		// and enemies through gun drops.
+		int bullets = LayerMask.NameToLayer("Bullets"), enemies = LayerMask.NameToLayer("Enemies");
 		Physics.IgnoreLayerCollision(p.layer, bullets);
 		Physics.IgnoreLayerCollision(bullets, bullets);
-		Physics.IgnoreLayerCollision(LayerMask.NameToLayer("Enemies"), LayerMask.NameToLayer("EnemyBullets"));
+		Physics.IgnoreLayerCollision(enemies, LayerMask.NameToLayer("EnemyBullets"));
+		Physics.IgnoreLayerCollision(enemies, LayerMask.NameToLayer("GunDrop"));
 		Shape(p).sharedMaterial.SetFloat("_Displacement", 0.1f);
 		p.AddComponent<Rigidbody>();
 		p.AddComponent<CapsuleCollider>();
