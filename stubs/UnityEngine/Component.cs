@@ -52,7 +52,7 @@ namespace UnityEngine
 
 	public class MonoBehaviour : Behaviour
 	{
-		[NonSerialized] internal bool awoken, started;
+		[NonSerialized] internal bool awoken, started, farewelled;
 
 		public bool useGUILayout = true;
 

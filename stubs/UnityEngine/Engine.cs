@@ -221,7 +221,11 @@ namespace UnityEngine
 			if (obj.destroyed) return;
 			GameObject go = obj as GameObject;
 			if (go != null) {
-				foreach (GameObject g in Tree(go).Reverse().ToArray()) {
+				// The scripts hear OnDestroy while the object's other components are still there.
+				GameObject[] tree = Tree(go).Reverse().ToArray();
+				foreach (GameObject g in tree)
+					foreach (MonoBehaviour m in g.components.OfType<MonoBehaviour>().ToArray()) Farewell(m);
+				foreach (GameObject g in tree) {
 					foreach (Component c in g.components.ToArray()) DestroyComponent(c, false);
 					g.destroyed = true;
 				}
@@ -235,13 +239,18 @@ namespace UnityEngine
 			else obj.destroyed = true;
 		}
 
+		static void Farewell(MonoBehaviour m)
+		{
+			if (!m.awoken || m.destroyed || m.farewelled) return;
+			m.farewelled = true;
+			if (m.enabled && m.gameObject.activeInHierarchy) Call(m, "OnDisable");
+			Call(m, "OnDestroy");
+		}
+
 		static void DestroyComponent(Component c, bool detach)
 		{
 			MonoBehaviour m = c as MonoBehaviour;
-			if (m != null && m.awoken && !m.destroyed) {
-				if (m.enabled && m.gameObject.activeInHierarchy) Call(m, "OnDisable");
-				Call(m, "OnDestroy");
-			}
+			if (m != null) Farewell(m);
 			c.destroyed = true;
 			if (m != null) scripts.Remove(m);
 			if (detach) c.gameObject.components.Remove(c);
@@ -249,15 +258,22 @@ namespace UnityEngine
 
 		static void EndOfFrame()
 		{
-			KeyValuePair<Object, float>[] due = pendingDestroys.Where(p => p.Value <= Time.time).ToArray();
-			pendingDestroys.RemoveAll(p => p.Value <= Time.time);
-			foreach (KeyValuePair<Object, float> p in due) DestroyNow(p.Key);
+			DestroyDue();
 			if (pendingLevel == null) return;
 			string level = pendingLevel;
 			pendingLevel = null;
 			foreach (GameObject go in SceneObjects().Where(g => g.transform.parent == null && !g.keepOnLoad).ToArray()) DestroyNow(go);
 			pendingDestroys.Clear();
 			LoadScene(level);
+			// What the new scene's Awake destroyed is gone before its first frame.
+			DestroyDue();
+		}
+
+		static void DestroyDue()
+		{
+			KeyValuePair<Object, float>[] due = pendingDestroys.Where(p => p.Value <= Time.time).ToArray();
+			pendingDestroys.RemoveAll(p => p.Value <= Time.time);
+			foreach (KeyValuePair<Object, float> p in due) DestroyNow(p.Key);
 		}
 
 		/// <summary>Instantiate: copies the whole hierarchy, remaps references into the copy, then wakes it.</summary>
