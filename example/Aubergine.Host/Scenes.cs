@@ -162,6 +162,11 @@ public static class Scenes
 
 		Shape(Make("Reticule", null, Vector3.zero));
 		GunDropper();
+		// The HUD texts stand still before a HUD camera of their own, where GUIPolish eases them.
+		GameObject hud = Make("HUD Camera", null, new Vector3(0f, -100f, 0f));
+		hud.AddComponent<Camera>();
+		HudText("Gun Text", hud.transform, new Vector3(-6f, -3f, 12f));
+		HudText("Health Text", hud.transform, new Vector3(-6f, -4f, 12f));
 
 		GameObject lose = LoseAndWinScreen("LoseScreen");
 		lose.SetActive(false);
@@ -171,8 +176,8 @@ public static class Scenes
 	}
 
 	/// <summary>
-	/// The player. Its camera rides with it: CameraPoint holds the main camera, which holds the HUD
-	/// texts and the goal arrow (their renderers off until the player's scripts show them).
+	/// The player. Its camera rides with it: CameraPoint holds the main camera, which holds the goal
+	/// arrow (its renderer off until ArrowScript shows it).
 	/// </summary>
 	public static GameObject Player()
 	{
@@ -211,8 +216,6 @@ public static class Scenes
 		point.transform.localRotation = Quaternion.LookRotation(-offset);
 		GameObject cam = Make("Main Camera", point.transform, Vector3.zero);
 		MainCamera(cam, false);
-		HudText("Gun Text", cam.transform, new Vector3(-6f, -3f, 12f));
-		HudText("Health Text", cam.transform, new Vector3(-6f, -4f, 12f));
 		Shape(Make("Arrow", cam.transform, new Vector3(0f, 3.5f, 12f))).enabled = false;
 		return p;
 	}
