@@ -113,14 +113,12 @@ public abstract class HeightMapGenerator : MonoBehaviour {
 		maxHeight = float.NegativeInfinity;
 		for (int y = 0; y < height; ++y) {
 			for (int x = 0; x < width; ++x) {
-				// else-if means a single-cell map sets only the min; max stays at negative
-				// infinity.
 				if (heightMap[x,y] < minHeight) {
 					minHeight = heightMap[x,y];
 					minHX = x;
 					minHY = y;
 				}
-				else if (heightMap[x,y] > maxHeight) {
+				if (heightMap[x,y] > maxHeight) {
 					maxHeight = heightMap[x,y];
 					maxHX = x;
 					maxHY = y;
