@@ -26,7 +26,6 @@ namespace UnityEngine
 		public T[] GetComponents<T>() where T : Component { return owner.GetComponents<T>(); }
 		public T GetComponentInChildren<T>() where T : Component { return owner.GetComponentInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>() where T : Component { return owner.GetComponentsInChildren<T>(); }
-		public bool CompareTag(string t) { return owner.tag == t; }
 
 		public void SendMessage(string methodName) { owner.SendMessage(methodName); }
 		public void SendMessage(string methodName, object value) { owner.SendMessage(methodName, value); }
@@ -53,8 +52,6 @@ namespace UnityEngine
 	public class MonoBehaviour : Behaviour
 	{
 		[NonSerialized] internal bool awoken, started, farewelled;
-
-		public bool useGUILayout = true;
 
 		public static void print(object message) { Debug.Log(message); }
 	}

@@ -46,8 +46,6 @@ namespace UnityEngine
 			if (was != activeInHierarchy) Engine.ActiveChanged(this, !was);
 		}
 
-		public bool CompareTag(string t) { return tag == t; }
-
 		public Component AddComponent(Type type)
 		{
 			foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))

@@ -37,14 +37,11 @@ namespace UnityEngine
 		public static readonly List<string> messages = new List<string>();
 
 		public static void Log(object message) { messages.Add(message == null ? "Null" : message.ToString()); }
-		public static void LogWarning(object message) { Log(message); }
 		public static void LogError(object message) { Log(message); }
 		public static void DrawLine(Vector3 start, Vector3 end) { }
 		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
 		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
 		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration, bool depthTest) { }
-		public static void DrawRay(Vector3 start, Vector3 dir) { }
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
 	}
 
 	public static class Screen
@@ -52,13 +49,6 @@ namespace UnityEngine
 		public static int width = 1024;
 		public static int height = 768;
 		public static bool fullScreen;
-
-		public static void SetResolution(int w, int h, bool full)
-		{
-			width = w;
-			height = h;
-			fullScreen = full;
-		}
 	}
 
 	public struct LayerMask
@@ -72,7 +62,6 @@ namespace UnityEngine
 			if (!names.Contains(layerName)) names.Add(layerName);
 			return names.IndexOf(layerName);
 		}
-		public static string LayerToName(int layer) { return layer < names.Count ? names[layer] : ""; }
 
 		public static implicit operator int(LayerMask mask) { return mask.value; }
 		public static implicit operator LayerMask(int value) { return new LayerMask { value = value }; }

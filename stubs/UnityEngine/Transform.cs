@@ -77,7 +77,6 @@ namespace UnityEngine
 			return new Vector3(Div(local.x, localScale.x), Div(local.y, localScale.y), Div(local.z, localScale.z));
 		}
 		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-		public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
 
 		public void Rotate(Vector3 eulerAngles) { Rotate(eulerAngles, Space.Self); }
 		public void Rotate(Vector3 eulerAngles, Space relativeTo)
@@ -116,6 +115,5 @@ namespace UnityEngine
 				return parentTransform == null ? m : parentTransform.localToWorldMatrix * m;
 			}
 		}
-		public Matrix4x4 worldToLocalMatrix { get { return localToWorldMatrix.inverse; } }
 	}
 }
