@@ -65,8 +65,9 @@ public class ChainLightningScript : BulletBase
 		{
 			GetComponent<LineRenderer>().SetPosition(0, source.transform.position);
 			GetComponent<LineRenderer>().SetPosition(1, target.transform.position);
-			// Continuous damage, damage per second scaled by the frame time.
-			target.GetComponent<HealthScript>().TakeDamage(damage * Time.deltaTime);
+			// Continuous damage, damage per second scaled by the frame time, while the target has health.
+			if(target.GetComponent<HealthScript>() != null)
+				target.GetComponent<HealthScript>().TakeDamage(damage * Time.deltaTime);
 		}
 
 	

@@ -51,5 +51,6 @@ public class LightningGunScript : GunBase
 		{
 			Destroy(mybullet.gameObject);
 		}
+		targets.Clear();
 	}
 }

@@ -13,12 +13,14 @@ public class ShockWaveBulletScript : BulletBase
 	public float waveSpeed = 5.0f;
     public float waveWidth = 2f;
 
+    public Material shockwaveMaterial;
     private GameObject cam;
 	private int enemyMask;
 
 	ShockwaveScript.Shockwave wave;
 
-	private void Start() {
+	protected override void Start() {
+		base.Start();
 
 		enemyMask = 1 << LayerMask.NameToLayer( "Enemies" );
 
@@ -30,18 +32,20 @@ public class ShockWaveBulletScript : BulletBase
 
 		// Many waves share one camera effect; it is created by the first wave.
 		if( cam.GetComponent<ShockwaveScript>() == null )
-			cam.AddComponent<ShockwaveScript>();
+			cam.AddComponent<ShockwaveScript>().postShader = shockwaveMaterial;
 		cam.GetComponent<ShockwaveScript>().AddWave( wave );
 	}
 
-    void Update()
+    public override void Update()
     {
+		base.Update();
 
 		wave.radius += Time.deltaTime * waveSpeed;
 
     }
 
-	void OnDestroy() {
+	protected override void OnDestroy() {
+		base.OnDestroy();
 		if( cam ) {
 			cam.GetComponent<ShockwaveScript>().RemoveWave( wave );
 			if( cam.GetComponent<ShockwaveScript>().waves.Count == 0 ) {

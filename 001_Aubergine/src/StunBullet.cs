@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Bullet that damages targets with health and stuns those with only a move script.
+/// Bullet that stuns targets with a move script and damages those with health.
 /// </summary>
 public class StunBullet : BulletBase 
 {
@@ -23,12 +23,12 @@ public class StunBullet : BulletBase
 
     void OnTriggerEnter(Collider collision) {
         target = collision.gameObject;
+        if (target.GetComponent<EnemyMoveScript>() != null)
+            target.GetComponent<EnemyMoveScript>().StunTimer = StunDuration;
         HealthScript Target = target.GetComponent<HealthScript>();
         if (Target == null) 
         {
-            // Without health the target is stunned and the bullet keeps flying, so it can stun
-            // several enemies.
-            target.GetComponent<EnemyMoveScript>().StunTimer = StunDuration; //Enemies currently do not have health script
+            // Without health the bullet keeps flying.
             return;
         }
         Destroy(this.gameObject);

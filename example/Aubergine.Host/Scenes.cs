@@ -345,11 +345,13 @@ public static class Scenes
 	{
 		SpreadGunScript gun = Gun<SpreadGunScript>("SpreadGun", "Spread Gun", SpreadBullet(), 20, 2f, 0.5f);
 		gun.SpreadAngle = 30f;
+		// It sends no OnRelease, so a hold sound would never stop.
+		gun.GetComponent<GunSounds>().onHold = null;
 		return gun.gameObject;
 	}
 
 	public static GameObject LaserGun() { return Gun<LaserGunScript>("LaserGun", "Laser", LaserBullet(), 50, 5f, 1f).gameObject; }
-	public static GameObject LightningGun() { return Gun<LightningGunScript>("LightningGun", "Lightning", ChainLightning(), 50, 3f, 1f).gameObject; }
+	public static GameObject LightningGun() { return Gun<LightningGunScript>("LightningGun", "Lightning", ChainLightning(), 50, 3f, 60f).gameObject; }
 
 	public static GameObject SpinGun()
 	{

@@ -154,11 +154,11 @@ public class BulletTests : Play
 	}
 
 	[Fact]
-	public void ShockWaveStunsTheEnemiesItsRingSweepsOnceAndShowsOnTheCamera()
+	public void ShockWaveStunsTheEnemiesItsRingSweepsOnceAndShowsOnTheCameraUntilItGoes()
 	{
 		ShockWaveBulletScript wave = Engine.Prefab("ShockWave").AddComponent<ShockWaveBulletScript>();
+		wave.shockwaveMaterial = Scenes.Mat("Shockwave");
 		Armory.Arm<PistolScript>(Pistol(wave.gameObject), new Vector3(0f, 0f, 10f));
-		Camera.main.gameObject.AddComponent<ShockwaveScript>().postShader = Scenes.Mat("Shockwave");
 		EnemyMoveScript near = Armory.Enemy(new Vector3(0f, 0f, 3f)).gameObject.AddComponent<EnemyMoveScript>();
 		EnemyMoveScript far = Armory.Enemy(new Vector3(0f, 0f, 9f)).gameObject.AddComponent<EnemyMoveScript>();
 		Armory.Pull("Trigger", 1);
@@ -169,6 +169,9 @@ public class BulletTests : Play
 		Assert.True(near.StunTimer <= 0f);
 		Assert.InRange(far.StunTimer, 0.1f, 1f);
 		Assert.Single(Camera.main.GetComponent<ShockwaveScript>().waves);
+		Frames(30);
+		Assert.Null(Object.FindObjectOfType(typeof(ShockWaveBulletScript)));
+		Assert.Null(Camera.main.GetComponent<ShockwaveScript>());
 		NoErrors();
 	}
 
@@ -189,24 +192,19 @@ public class BulletTests : Play
 	}
 
 	[Fact]
-	public void StunBulletStunsWhatOnlyMovesFliesOnAndHurtsAnEnemy()
+	public void StunBulletFliesThroughAWallAndStunsAndHurtsAnEnemy()
 	{
 		GameObject round = Round(true);
 		StunBullet stun = round.AddComponent<StunBullet>();
 		stun.speed = 20f;
 		stun.StunDuration = 1f;
 		Armory.Arm<PistolScript>(Pistol(round), new Vector3(0f, 0f, 10f));
-		GameObject dummy = Scenes.Make("Dummy", null, new Vector3(0f, 0f, 3f));
-		dummy.layer = LayerMask.NameToLayer("Enemies");
-		dummy.AddComponent<Rigidbody>();
-		dummy.AddComponent<SphereCollider>();
-		EnemyMoveScript moves = dummy.AddComponent<EnemyMoveScript>();
-		// Its Update needs a HealthScript, which a stunned target has not.
-		moves.enabled = false;
+		Scenes.Box(Scenes.Make("Wall", null, new Vector3(0f, 0f, 3f)), new Vector3(10f, 4f, 1f));
 		HealthScript enemy = Armory.Enemy(new Vector3(0f, 0f, 6f));
+		EnemyMoveScript moves = enemy.gameObject.AddComponent<EnemyMoveScript>();
 		Armory.Pull("Trigger", 1);
 		Frames(15);
-		Assert.Equal(1f, moves.StunTimer);
+		Assert.InRange(moves.StunTimer, 0.9f, 1f);
 		Assert.Equal(3f, enemy.GetCurrentHealth());
 		Assert.Null(Object.FindObjectOfType(typeof(StunBullet)));
 		NoErrors();

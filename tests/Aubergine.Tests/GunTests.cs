@@ -78,16 +78,26 @@ public class GunTests : Play
 	}
 
 	[Fact]
-	public void LightningChainsToTheNearestEnemyNotHitYetAndStops()
+	public void LightningChainsToTheNearestEnemyNotHitYetHoldsOverADyingOneAndStartsAfreshEachPress()
 	{
 		LightningGunScript gun = Armory.Arm<LightningGunScript>(Scenes.LightningGun(), new Vector3(0f, 0f, 10f));
 		// From the player c is nearer than b, but from a, b is.
 		HealthScript a = Armory.Enemy(new Vector3(0f, 0f, 3f)), b = Armory.Enemy(new Vector3(0f, 0f, 8f)), c = Armory.Enemy(new Vector3(-5f, 0f, 0f));
+		c.startingHealth = 1;
 		Input.SetButton("Trigger", true);
 		Frames(10);
 		Assert.Equal(new[] { a.gameObject, b.gameObject, c.gameObject }, gun.targets);
 		Assert.Equal(3, Object.FindObjectsOfType(typeof(ChainLightningScript)).Length);
-		Assert.True(c.GetCurrentHealth() < 5f);
+		Assert.True(c.GetCurrentHealth() < 1f);
+		// c dies and dissolves, still linked.
+		Frames(20);
+		Assert.Null(c.GetComponent<HealthScript>());
+		Assert.Equal(3, Object.FindObjectsOfType(typeof(ChainLightningScript)).Length);
+		Input.SetButton("Trigger", false);
+		Frames(1);
+		float before = a.GetCurrentHealth();
+		Armory.Pull("Trigger", 5);
+		Assert.True(a.GetCurrentHealth() < before);
 		NoErrors();
 	}
 
