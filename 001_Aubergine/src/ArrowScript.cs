@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Turns the arrow about y to point at the object tagged Goal, offsetting by this object's own yaw.
+/// Turns the arrow about y to point at the object tagged Goal.
 /// </summary>
 public class ArrowScript : MonoBehaviour 
 {
@@ -35,7 +35,7 @@ public class ArrowScript : MonoBehaviour
 		}
 		
 		Vector3 temp = arrow.transform.eulerAngles;
-		temp.y = rotPointA - this.transform.eulerAngles.y + 90;
+		temp.y = rotPointA + 90;
 		arrow.transform.eulerAngles = temp;
 
 

@@ -256,11 +256,12 @@ public class LevelPlayTests : Play
 		GameObject arrow = GameObject.Find("Arrow");
 		GameObject goal = GameObject.FindWithTag("Goal");
 		Assert.True(arrow.renderer.enabled);
+		p.transform.rotation = Quaternion.Euler(0f, 100f, 0f);
 		foreach (Vector3 d in new[] { new Vector3(5f, 0f, 8f), new Vector3(-5f, 0f, -8f) }) {
 			goal.transform.position = p.transform.position + d;
 			Frames(1);
 			float bearing = Mathf.Atan2(d.x, d.z) * Mathf.Rad2Deg;
-			float off = (bearing - p.transform.eulerAngles.y + 90f - arrow.transform.eulerAngles.y + 720f) % 360f;
+			float off = (bearing + 90f - arrow.transform.eulerAngles.y + 720f) % 360f;
 			Assert.True(off < 1f || off > 359f, "off by " + off);
 		}
 		p.transform.position = goal.transform.position;
