@@ -215,6 +215,7 @@ public static class Scenes
 		GameObject point = Make("CameraPoint", p.transform, offset);
 		point.transform.localRotation = Quaternion.LookRotation(-offset);
 		GameObject cam = Make("Main Camera", point.transform, Vector3.zero);
+		cam.transform.localRotation = Quaternion.identity;
 		MainCamera(cam, false);
 		Shape(Make("Arrow", cam.transform, new Vector3(0f, 3.5f, 12f))).enabled = false;
 		return p;

@@ -99,14 +99,15 @@ public class LevelPlayTests : Play
 	}
 
 	[Fact]
-	public void TheReticuleLandsWhereTheMouseRayMeetsTheGround()
+	public void TheReticuleLandsWhereTheMouseRayMeetsTheGroundNearThePlayerAtTheCentre()
 	{
 		GameObject p = Level();
-		Input.SetMousePosition(new Vector3(700f, 500f, 0f));
+		Input.SetMousePosition(new Vector3(Screen.width / 2f, Screen.height / 2f, 0f));
 		Frames(1);
 		Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
 		Vector3 hit = ray.GetPoint(-ray.origin.y / ray.direction.y);
 		Assert.True((GameObject.Find("Reticule").transform.position - hit).magnitude < 0.01f);
+		Assert.True((hit - p.transform.position).magnitude < 2f, "aimed at " + hit);
 		Assert.True((p.GetComponent<AimScript>().AimVector - (hit - p.transform.position).normalized).magnitude < 0.001f);
 		NoErrors();
 	}
