@@ -85,7 +85,7 @@ public static class Scenes
 	{
 		GameObject click = Make("MenuClick", null, Vector3.zero);
 		click.tag = "GUIOnly";
-		Sound(click, "Click");
+		Sound(click, "Click").playOnAwake = false;
 		click.AddComponent<MenuClicker>();
 
 		GameObject splash = Make("Splash", null, Vector3.zero);
@@ -124,7 +124,7 @@ public static class Scenes
 		GameObject item = Make(name, null, position);
 		Shape(item);
 		Box(item, new Vector3(6f, 0.5f, 2f));
-		Sound(item, "Select");
+		Sound(item, "Select").playOnAwake = false;
 		SelectScript select = item.AddComponent<SelectScript>();
 		select.tweenColor = Color.yellow;
 		select.selectClip = Clip("Select");
@@ -243,7 +243,7 @@ public static class Scenes
 	public static GameObject SpawnTrigger()
 	{
 		GameObject t = Engine.Prefab("SpawnTrigger");
-		Sound(t, "Wave");
+		Sound(t, "Wave").playOnAwake = false;
 		IntegratedSpawnTrigger trigger = t.AddComponent<IntegratedSpawnTrigger>();
 		trigger.spawnStaggerTime = 0.5f;
 		trigger.enemyAggroSound = Clip("Aggro");
@@ -330,6 +330,7 @@ public static class Scenes
 	{
 		AudioSource a = Sound(Engine.Prefab(name), name);
 		a.loop = loop;
+		a.playOnAwake = false;
 		return a;
 	}
 
@@ -487,7 +488,7 @@ public static class Scenes
 		MovieTexture clip = new MovieTexture(640, 360, 4f);
 		clip.name = "Explosion";
 		Shape(movie).sharedMaterial.mainTexture = clip;
-		Sound(movie, "Explosion");
+		Sound(movie, "Explosion").playOnAwake = false;
 		ExplosionMovie explosion = movie.AddComponent<ExplosionMovie>();
 		explosion.blackPlane = black;
 		explosion.poeticMusic = music.GetComponent<AudioSource>();

@@ -13,12 +13,17 @@ namespace UnityEngine
 		}
 	}
 
-	/// <summary>Plays by the clock: a sound plays from its start until its clip's length has passed (Time.time), or for ever when it loops.</summary>
+	/// <summary>
+	/// Plays by the clock: a sound plays from its start until its clip's length has passed (Time.time), or for ever when it loops.
+	/// With playOnAwake, on by default, a source with a clip starts playing when its object awakes.
+	/// </summary>
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
 		public float volume = 1f;
 		public bool loop;
+		public bool playOnAwake = true;
+		[System.NonSerialized] internal bool awoken;
 		[System.NonSerialized] bool playing;
 		[System.NonSerialized] float start, oneShotsEnd = float.NegativeInfinity;
 
@@ -30,6 +35,12 @@ namespace UnityEngine
 				if (t < oneShotsEnd) return true;
 				return playing && clip != null && t >= start && (loop || t < start + clip.length);
 			}
+		}
+
+		internal void Awake()
+		{
+			awoken = true;
+			if (playOnAwake && clip != null) Play();
 		}
 
 		public void Play() { PlayDelayed(0f); }

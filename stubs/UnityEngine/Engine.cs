@@ -51,6 +51,7 @@ namespace UnityEngine
 			deferAwake = true;
 			try { build(); }
 			finally { deferAwake = false; }
+			foreach (GameObject go in SceneObjects()) WakeSounds(go);
 			foreach (MonoBehaviour m in scripts.ToArray()) TryAwake(m);
 		}
 
@@ -167,6 +168,7 @@ namespace UnityEngine
 
 		internal static void Added(Component c)
 		{
+			if (c is AudioSource && !deferAwake) WakeSounds(c.gameObject);
 			MonoBehaviour m = c as MonoBehaviour;
 			if (m == null) return;
 			scripts.Add(m);
@@ -181,6 +183,14 @@ namespace UnityEngine
 			if (m.enabled && !m.destroyed) Call(m, "OnEnable");
 		}
 
+		/// <summary>The AudioSources of an active scene object awake once, each playing its clip when playOnAwake.</summary>
+		static void WakeSounds(GameObject go)
+		{
+			if (go.isPrefab || !go.activeInHierarchy) return;
+			foreach (AudioSource a in go.components.OfType<AudioSource>().ToArray())
+				if (!a.awoken && !a.destroyed) a.Awake();
+		}
+
 		static IEnumerable<GameObject> Tree(GameObject go)
 		{
 			yield return go;
@@ -190,12 +200,14 @@ namespace UnityEngine
 
 		internal static void ActiveChanged(GameObject go, bool nowActive)
 		{
-			foreach (GameObject g in Tree(go).ToArray())
+			foreach (GameObject g in Tree(go).ToArray()) {
+				if (nowActive && !deferAwake) WakeSounds(g);
 				foreach (MonoBehaviour m in g.components.OfType<MonoBehaviour>().ToArray()) {
 					if (!nowActive) { if (m.awoken && m.enabled) Call(m, "OnDisable"); }
 					else if (!m.awoken) { if (!deferAwake) TryAwake(m); }
 					else if (m.enabled) Call(m, "OnEnable");
 				}
+			}
 		}
 
 		internal static void EnabledChanged(Behaviour b)
@@ -289,8 +301,10 @@ namespace UnityEngine
 			copy.transform.localRotation = rotation ?? source.transform.rotation;
 			copy.transform.localScale = source.transform.localScale;
 			if (!deferAwake)
-				foreach (GameObject g in Tree(copy).ToArray())
+				foreach (GameObject g in Tree(copy).ToArray()) {
+					WakeSounds(g);
 					foreach (MonoBehaviour m in g.components.OfType<MonoBehaviour>().ToArray()) TryAwake(m);
+				}
 			return map[original];
 		}
 

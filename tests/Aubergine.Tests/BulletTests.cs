@@ -9,7 +9,7 @@ public class BulletTests : Play
 	public void BouncingBulletCountsAWallHitAsABounceThenDiesAtOneTooManyAndHurtsAnEnemy()
 	{
 		GameObject round = Round(false);
-		Scenes.Sound(round, "Bounce");
+		Scenes.Sound(round, "Bounce").playOnAwake = false;
 		BouncingBullet bouncing = round.AddComponent<BouncingBullet>();
 		bouncing.speed = 20f;
 		bouncing.MaxBounces = 1;

@@ -51,6 +51,7 @@ public class LevelPlayTests : Play
 		Frames(25);
 		Assert.True(Vector3.Dot(p.transform.position - start, p.transform.forward) > 4f);
 		Assert.Equal(1f, steps.volume, 3);
+		Assert.True(steps.isPlaying);
 		Input.SetAxis("Vertical", 0f);
 		Frames(25);
 		Assert.Equal(0f, steps.volume, 3);

@@ -115,6 +115,7 @@ public class MenuTests : Play
 		Frames(2);
 		Assert.False(movie.renderer.enabled);
 		Assert.Equal(2f * 640f / 360f, movie.transform.localScale.x, 3);
+		Assert.True(GameObject.Find("Music").audio.isPlaying && !movie.audio.isPlaying);
 		Input.SetKey(KeyCode.Space, true);
 		Frames(1);
 		Input.SetKey(KeyCode.Space, false);
