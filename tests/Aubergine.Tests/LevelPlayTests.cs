@@ -51,6 +51,7 @@ public class LevelPlayTests : Play
 		Frames(25);
 		Assert.True(Vector3.Dot(p.transform.position - start, p.transform.forward) > 4f);
 		Assert.Equal(1f, steps.volume, 3);
+		Assert.True(steps.isPlaying);
 		Input.SetAxis("Vertical", 0f);
 		Frames(25);
 		Assert.Equal(0f, steps.volume, 3);
@@ -99,14 +100,15 @@ public class LevelPlayTests : Play
 	}
 
 	[Fact]
-	public void TheReticuleLandsWhereTheMouseRayMeetsTheGround()
+	public void TheReticuleLandsWhereTheMouseRayMeetsTheGroundNearThePlayerAtTheCentre()
 	{
 		GameObject p = Level();
-		Input.SetMousePosition(new Vector3(700f, 500f, 0f));
+		Input.SetMousePosition(new Vector3(Screen.width / 2f, Screen.height / 2f, 0f));
 		Frames(1);
 		Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
 		Vector3 hit = ray.GetPoint(-ray.origin.y / ray.direction.y);
 		Assert.True((GameObject.Find("Reticule").transform.position - hit).magnitude < 0.01f);
+		Assert.True((hit - p.transform.position).magnitude < 2f, "aimed at " + hit);
 		Assert.True((p.GetComponent<AimScript>().AimVector - (hit - p.transform.position).normalized).magnitude < 0.001f);
 		NoErrors();
 	}
@@ -256,11 +258,12 @@ public class LevelPlayTests : Play
 		GameObject arrow = GameObject.Find("Arrow");
 		GameObject goal = GameObject.FindWithTag("Goal");
 		Assert.True(arrow.renderer.enabled);
+		p.transform.rotation = Quaternion.Euler(0f, 100f, 0f);
 		foreach (Vector3 d in new[] { new Vector3(5f, 0f, 8f), new Vector3(-5f, 0f, -8f) }) {
 			goal.transform.position = p.transform.position + d;
 			Frames(1);
 			float bearing = Mathf.Atan2(d.x, d.z) * Mathf.Rad2Deg;
-			float off = (bearing - p.transform.eulerAngles.y + 90f - arrow.transform.eulerAngles.y + 720f) % 360f;
+			float off = (bearing + 90f - arrow.transform.eulerAngles.y + 720f) % 360f;
 			Assert.True(off < 1f || off > 359f, "off by " + off);
 		}
 		p.transform.position = goal.transform.position;
