@@ -45,6 +45,12 @@ public class TerrainBrush : MonoBehaviour {
 		float cellZ = terrain.size.z / (map.GetHeight()-1);
 		scale = new Vector3(brushSize * cellX, 1f, brushSize * cellZ);
 		
+		// The pointer on the toolbar (25 high along the top) or the open menu's window works those, not the brush.
+		Vector2 gui = new Vector2(Input.mousePosition.x, Screen.height - Input.mousePosition.y);
+		if (gui.y < 25f || GetComponent<BrushMenu>().windowRect.Contains(gui)) {
+			return;
+		}
+		
 		Vector3 local = terrain.transform.InverseTransformPoint(hit.point);
 		int cx = Mathf.RoundToInt(local.x / cellX);
 		int cy = Mathf.RoundToInt(local.z / cellZ);

@@ -116,6 +116,13 @@ public static class Scenes
 		howTo.MenuButton = Tex("MenuButton");
 		howTo.rootMenu = rootMenu;
 		howTo.enabled = false;
+		// Their menu words, side by side under GUNS, turn a page on and the root menu off.
+		PageClick openHowTo = MenuItem("HOW TO PLAY", new Vector3(-3.5f, 0f, 15f)).AddComponent<PageClick>();
+		openHowTo.page = howTo;
+		openHowTo.rootMenu = rootMenu;
+		PageClick openCredits = MenuItem("CREDITS", new Vector3(3.5f, 0f, 15f)).AddComponent<PageClick>();
+		openCredits.page = credits;
+		openCredits.rootMenu = rootMenu;
 	}
 
 	/// <summary>A menu word on the ground: a collider to hover and click, a highlight as first child.</summary>
@@ -482,7 +489,8 @@ public static class Scenes
 		black.AddComponent<Animation>();
 		black.AddComponent<AnimateColorScript>().color = new Color(0f, 0f, 0f, 0f);
 
-		GameObject movie = Make("ExplosionMovie", null, new Vector3(0f, 2f, 20f));
+		// The movie faces the camera at the screen's centre; it goes along to the next scene's camera.
+		GameObject movie = Make("ExplosionMovie", cam.transform, new Vector3(0f, 0f, 5f));
 		MovieTexture clip = new MovieTexture(640, 360, 4f);
 		clip.name = "Explosion";
 		Shape(movie).sharedMaterial.mainTexture = clip;

@@ -140,7 +140,7 @@ namespace UnityEngine
 			Draw("DrawTexture", position, "", image);
 		}
 
-		/// <summary>Cells fill the rect, xCount a row; a press in a cell selects it.</summary>
+		/// <summary>Cells fill the rect, xCount a row; a release in a cell selects it.</summary>
 		public static int SelectionGrid(Rect position, int selected, GUIContent[] contents, int xCount, GUIStyle style)
 		{
 			int rows = Mathf.Max(1, (contents.Length + xCount - 1) / xCount);
@@ -149,7 +149,7 @@ namespace UnityEngine
 			for (int i = 0; i < contents.Length; i++) {
 				Rect cell = new Rect(position.x + (i % xCount) * w, position.y + (i / xCount) * h, w, h);
 				Draw("SelectionGrid", cell, contents[i].text, contents[i].image);
-				if (Pressed(cell)) chosen = i;
+				if (Event.current.type == EventType.MouseUp && cell.Contains(Event.current.mousePosition)) chosen = i;
 			}
 			return chosen;
 		}

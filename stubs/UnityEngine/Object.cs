@@ -50,7 +50,7 @@ namespace UnityEngine
 		public static void DontDestroyOnLoad(Object obj)
 		{
 			GameObject go = obj as GameObject ?? (obj is Component ? ((Component)obj).gameObject : null);
-			if (go != null) go.transform.root.gameObject.keepOnLoad = true;
+			if (go != null) go.keepOnLoad = true;
 		}
 
 		public static Object FindObjectOfType(Type type)

@@ -84,7 +84,7 @@ public class MenuTests : Play
 	}
 
 	[Fact]
-	public void J19_CreditsAndHowToPlayHandBackToTheRootMenuWithTheClickSound()
+	public void J19_MenuWordsOpenCreditsAndHowToPlayAndTheirBackButtonReturnsWithTheClickSound()
 	{
 		Engine.LoadScene("TitleScene");
 		Frames(1);
@@ -92,10 +92,10 @@ public class MenuTests : Play
 		AudioSource click = GameObject.Find("MenuClick").audio;
 		foreach (System.Type type in new[] { typeof(CreditsScript), typeof(HowToPlayScript) }) {
 			Behaviour page = (Behaviour)Object.FindObjectOfType(type);
-			page.enabled = true;
-			root.enabled = false;
+			Point(GameObject.Find(type == typeof(CreditsScript) ? "CREDITS" : "HOW TO PLAY").transform.position);
+			Click();
+			Assert.True(page.enabled && !root.enabled);
 			click.Stop();
-			Frames(1);
 			Assert.Contains(GUI.drawn, r => r.kind == "Box" && r.rect.width == Screen.width);
 			Rect button = GUI.drawn.Single(r => r.kind == "Button").rect;
 			Input.SetMousePosition(new Vector3(button.x + 5f, Screen.height - button.y - 5f, 0f));
@@ -126,6 +126,8 @@ public class MenuTests : Play
 		Frames(50);
 		Assert.Equal("TitleScene", Application.loadedLevelName);
 		Assert.Equal(Camera.main.transform, movie.transform.parent);
+		Assert.Single(GameObject.FindGameObjectsWithTag("MainCamera"));
+		Assert.True(movie.transform.localPosition == new Vector3(0f, 0f, 5f));
 		Frames(160);
 		Assert.Null(GameObject.Find("ExplosionMovie"));
 		NoErrors();
@@ -166,24 +168,26 @@ public class MenuTests : Play
 	}
 
 	[Fact]
-	public void J21_PopupListOpensOnAPressOverItsButtonAndPicksTheRowUnderIt()
+	public void J21_PopupListOpensOnAPressOverItsButtonAndPicksTheRowUnderTheRelease()
 	{
 		PopupHost popup = null;
 		Build(() => popup = Scenes.Make("Popup", null, Vector3.zero).AddComponent<PopupHost>());
 		Input.SetMousePosition(new Vector3(300f, Screen.height - 30f, 0f));
 		Click();
 		Assert.False(popup.show || popup.done);
-		// Rows are 14.4 high from the button's top: 30 is in the second.
-		Input.SetMousePosition(new Vector3(50f, Screen.height - 30f, 0f));
+		// Rows are 14.4 high from the button's top: the press at 20 is in the first, the release
+		// at 45 in the third.
+		Input.SetMousePosition(new Vector3(50f, Screen.height - 20f, 0f));
 		Input.SetMouseButton(0, true);
 		Frames(1);
 		Assert.True(popup.show);
 		Assert.Equal(3, GUI.drawn.Count(r => r.kind == "SelectionGrid"));
+		Input.SetMousePosition(new Vector3(50f, Screen.height - 45f, 0f));
 		Input.SetMouseButton(0, false);
 		Frames(1);
 		Assert.True(popup.done);
 		Assert.False(popup.show);
-		Assert.Equal(1, popup.entry);
+		Assert.Equal(2, popup.entry);
 		NoErrors();
 	}
 

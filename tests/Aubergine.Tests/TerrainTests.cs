@@ -130,8 +130,11 @@ public class TerrainTests : Play
 		Assert.Equal("Terrain", GUI.drawn.First(d => d.kind == "Window").text);
 		Click(Drawn("Button", "Regenerate Terrain"), 0.5f);
 		Assert.True(Cells(map).Distinct().Count() > 1000);
+		/* clicks on the menu leave the heights alone */
+		float[] regenerated = Cells(map);
 		Click(Drawn("HorizontalSlider"), 0.1f);
 		Click(GUI.drawn.Where(d => d.kind == "HorizontalSlider").Last().rect, 0.75f);
+		Assert.Equal(regenerated, Cells(map));
 		Assert.Equal(10, brush.brushSize);
 		Assert.Equal(1.5f, brush.brushPower, 4);
 
@@ -154,7 +157,9 @@ public class TerrainTests : Play
 		Assert.Equal(before[cy * 65 + cx] + 0.09f, map.GetHeightValue(cx, cy), 4);
 		/* the collider keeps the first, flat mesh until the menu closes */
 		Assert.Equal(0f, Ground(brush.terrain, cx, cy), 4);
+		float[] painted = Cells(map);
 		Click(Drawn("Button", "Terrain"), 0.5f);
+		Assert.Equal(painted, Cells(map));
 		Assert.Equal(20f * map.GetHeightValue(cx, cy), Ground(brush.terrain, cx, cy), 2);
 		Assert.False(brush.enabled);
 		NoErrors();
