@@ -80,6 +80,7 @@ namespace UnityEngine
 			}
 			Camera.ProcessMouse();
 			Broadcast("Update");
+			RunStarts();
 			Broadcast("LateUpdate");
 			Camera.RenderAll();
 			GUI.Frame();
@@ -91,12 +92,16 @@ namespace UnityEngine
 			for (int i = 0; i < frames; i++) Tick(dt);
 		}
 
+		/// <summary>Starts the scripts that awoke since the last pass, and those that their Starts make.</summary>
 		static void RunStarts()
 		{
-			foreach (MonoBehaviour m in scripts.ToArray()) {
-				if (m.started || !Runs(m)) continue;
-				m.started = true;
-				Call(m, "Start");
+			for (bool any = true; any; ) {
+				any = false;
+				foreach (MonoBehaviour m in scripts.ToArray()) {
+					if (m.started || !Runs(m)) continue;
+					m.started = any = true;
+					Call(m, "Start");
+				}
 			}
 		}
 
@@ -241,7 +246,8 @@ namespace UnityEngine
 					foreach (Component c in g.components.ToArray()) DestroyComponent(c, false);
 					g.destroyed = true;
 				}
-				if (go.transform.parentTransform != null) go.transform.parentTransform.children.Remove(go.transform);
+				Transform t = (Transform)go.components[0];
+				if (t.parentTransform != null) t.parentTransform.children.Remove(t);
 				objects.RemoveAll(o => o.destroyed);
 				return;
 			}

@@ -29,7 +29,14 @@ namespace UnityEngine
 			foreach (Type t in types) AddComponent(t);
 		}
 
-		public Transform transform { get { return (Transform)components[0]; } }
+		public Transform transform
+		{
+			get
+			{
+				if (destroyed) throw new MissingReferenceException("The object of type 'GameObject' has been destroyed but you are still trying to access it.");
+				return (Transform)components[0];
+			}
+		}
 		public GameObject gameObject { get { return this; } }
 
 		public bool activeSelf { get { return activeFlag; } }

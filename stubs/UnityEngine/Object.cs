@@ -7,6 +7,7 @@ namespace UnityEngine
 	public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSave = 4, NotEditable = 8, HideAndDontSave = 13 }
 	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 	public enum Space { World, Self }
+	public class MissingReferenceException : Exception { public MissingReferenceException(string message) : base(message) { } }
 
 	[AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
 	[AttributeUsage(AttributeTargets.Field)] public class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }

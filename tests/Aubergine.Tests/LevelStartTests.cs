@@ -68,7 +68,10 @@ public class LevelStartTests : Play
 			GameObject gun = drop.GetComponent<GunDrop>().gun;
 			Assert.Contains(gun, i < 10 ? dropper.mainGunPrefabs : dropper.subGunPrefabs);
 			Assert.NotSame(last, gun);
-			Assert.Equal(i < 10 ? Color.magenta : Color.green, drop.renderer.material.color);
+			// Started in the frame that made it, the drop is still unformed: no alpha yet.
+			Color hue = i < 10 ? Color.magenta : Color.green;
+			hue.a = 0f;
+			Assert.Equal(hue, drop.renderer.material.color);
 			last = gun;
 		}
 		NoErrors();
@@ -77,11 +80,13 @@ public class LevelStartTests : Play
 	[Fact]
 	public void HudShowsBothGunsAndHealthAndSlidesIn()
 	{
-		GameObject player = Player();
+		// The rest position is read before the first frame, whose new player shifts the text.
+		Engine.LoadScene("IntegratedLevel");
 		TextMesh gunText = GameObject.Find("Gun Text").GetComponent<TextMesh>();
 		TextMesh healthText = GameObject.Find("Health Text").GetComponent<TextMesh>();
 		Vector3 rest = gunText.transform.position;
-		Frames(1);
+		Frames(2);
+		GameObject player = GameObject.FindWithTag("Player");
 		// Each slot hands a gun of the other kind over to its partner.
 		player.GetComponent<PlayerSubweapon>().EquipWeapon(Scenes.MachineGun());
 		player.GetComponent<PlayerWeapon>().EquipWeapon(Scenes.SpinGun());
@@ -109,10 +114,11 @@ public class LevelStartTests : Play
 	[Fact]
 	public void GunTextDipsOnSwitchAndShakesAndPulsesOnFire()
 	{
-		GameObject player = Player();
+		Engine.LoadScene("IntegratedLevel");
 		Transform text = GameObject.Find("Gun Text").transform;
 		Vector3 rest = text.position;
-		Frames(1);
+		Frames(2);
+		GameObject player = GameObject.FindWithTag("Player");
 		player.GetComponent<PlayerWeapon>().EquipWeapon(Scenes.MachineGun());
 		Frames(100);
 		player.SendMessage("SwitchedGuns");
