@@ -59,11 +59,12 @@ public class ChainLightningScript : BulletBase
 	public override void Update () 
 	{
 		base.Update ();
-		// The line follows the target only while there is one: the last link has none, and a
-		// target can be destroyed.
+		// The line follows each end only while it is there: the last link has no target, and a
+		// source or target can be destroyed; a link keeps hurting its target without its source.
 		if(target != null)
 		{
-			GetComponent<LineRenderer>().SetPosition(0, source.transform.position);
+			if(source != null)
+				GetComponent<LineRenderer>().SetPosition(0, source.transform.position);
 			GetComponent<LineRenderer>().SetPosition(1, target.transform.position);
 			// Continuous damage, damage per second scaled by the frame time, while the target has health.
 			if(target.GetComponent<HealthScript>() != null)

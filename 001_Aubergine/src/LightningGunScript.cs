@@ -29,8 +29,15 @@ public class LightningGunScript : GunBase
 
 	protected override void OnHoldTrigger()
 	{
-		// Same drain as the laser: one unit per 1/ammoPerSecond seconds of holding, with no check
-		// for running out here.
+		// Same drain as the laser: one unit per 1/ammoPerSecond seconds of holding, and running
+		// dry acts as a release.
+		if (ammo <= 0) {
+			if (childBullets.Count > 0) {
+				OnReleaseTrigger();
+			}
+			return;
+		}
+
 		counter += Time.deltaTime;
 		float temp = 1.0f / ammoPerSecond;
 		if (counter > temp) {
@@ -41,6 +48,9 @@ public class LightningGunScript : GunBase
 
 	protected override void OnPressTrigger()
 	{
+		if (ammo <= 0)
+			return;
+
 		ChainLightningScript clone = InstantiateBullet().GetComponent<ChainLightningScript>();
 		clone.source = gameObject;
 	}

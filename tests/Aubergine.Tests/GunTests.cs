@@ -83,21 +83,55 @@ public class GunTests : Play
 		LightningGunScript gun = Armory.Arm<LightningGunScript>(Scenes.LightningGun(), new Vector3(0f, 0f, 10f));
 		// From the player c is nearer than b, but from a, b is.
 		HealthScript a = Armory.Enemy(new Vector3(0f, 0f, 3f)), b = Armory.Enemy(new Vector3(0f, 0f, 8f)), c = Armory.Enemy(new Vector3(-5f, 0f, 0f));
-		c.startingHealth = 1;
+		b.startingHealth = 1;
 		Input.SetButton("Trigger", true);
 		Frames(10);
 		Assert.Equal(new[] { a.gameObject, b.gameObject, c.gameObject }, gun.targets);
 		Assert.Equal(3, Object.FindObjectsOfType(typeof(ChainLightningScript)).Length);
-		Assert.True(c.GetCurrentHealth() < 1f);
-		// c dies and dissolves, still linked.
+		Assert.True(b.GetCurrentHealth() < 1f);
+		// b, in the middle, dies and dissolves, still linked; once it is gone, c still burns.
+		GameObject middle = b.gameObject;
 		Frames(20);
-		Assert.Null(c.GetComponent<HealthScript>());
+		Assert.Null(middle.GetComponent<HealthScript>());
 		Assert.Equal(3, Object.FindObjectsOfType(typeof(ChainLightningScript)).Length);
+		Frames(45);
+		Assert.True(middle == null);
+		float burning = c.GetCurrentHealth();
+		Frames(1);
+		Assert.True(c.GetCurrentHealth() < burning);
 		Input.SetButton("Trigger", false);
 		Frames(1);
 		float before = a.GetCurrentHealth();
 		Armory.Pull("Trigger", 5);
 		Assert.True(a.GetCurrentHealth() < before);
+		NoErrors();
+	}
+
+	[Fact]
+	public void LightningTapLeavesNoLinkRunningDryEndsTheChainAndAPressAtZeroMakesNone()
+	{
+		LightningGunScript gun = Armory.Arm<LightningGunScript>(Scenes.LightningGun(), new Vector3(0f, 0f, 10f));
+		HealthScript[] enemies = { Armory.Enemy(new Vector3(0f, 0f, 3f)), Armory.Enemy(new Vector3(0f, 0f, 8f)), Armory.Enemy(new Vector3(-5f, 0f, 0f)) };
+		// The whole chain starts in the press frame, so a one-frame tap's release takes every link.
+		Armory.Pull("Trigger", 1);
+		float[] left = enemies.Select(e => e.GetCurrentHealth()).ToArray();
+		Frames(10);
+		Assert.Empty(Object.FindObjectsOfType(typeof(ChainLightningScript)));
+		Assert.Equal(left, enemies.Select(e => e.GetCurrentHealth()));
+
+		gun.ammo = 2;
+		Input.SetButton("Trigger", true);
+		Frames(30);
+		Assert.Equal(0, gun.ammo);
+		Assert.Empty(Object.FindObjectsOfType(typeof(ChainLightningScript)));
+		Assert.Empty(gun.targets);
+		left = enemies.Select(e => e.GetCurrentHealth()).ToArray();
+		Input.SetButton("Trigger", false);
+		Frames(1);
+		Armory.Pull("Trigger", 5);
+		Assert.Empty(Object.FindObjectsOfType(typeof(ChainLightningScript)));
+		Assert.Equal(left, enemies.Select(e => e.GetCurrentHealth()));
+		Assert.Equal(0, gun.ammo);
 		NoErrors();
 	}
 
