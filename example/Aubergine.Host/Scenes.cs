@@ -104,8 +104,9 @@ public static class Scenes
 		GameObject guns = MenuItem("GUNS", new Vector3(0f, 0f, 18f));
 		guns.AddComponent<EncloseClick>().objects = new List<GameObject> { guns };
 
-		// The pages start off; their back button turns them off and the root menu behaviour on.
-		Behaviour rootMenu = cam.GetComponent<MenuCameraAnimationScript>();
+		// The root menu is the title camera: while it is off no camera is the main one, so no menu
+		// word is hovered or clicked. The pages start off; their back button turns them off and it on.
+		Behaviour rootMenu = cam.camera;
 		CreditsScript credits = Make("Credits", null, Vector3.zero).AddComponent<CreditsScript>();
 		credits.MenuGUISkin = new GUISkin();
 		credits.MenuButton = Tex("MenuButton");
@@ -215,7 +216,10 @@ public static class Scenes
 		p.AddComponent<DamageCameraShakeScript>();
 		p.AddComponent<ArrowScript>();
 		p.AddComponent<TrailRenderer>().time = 0.5f;
-		Sound(p, "Footsteps").loop = true;
+		// Looping footsteps, silent until the grounded player walks.
+		AudioSource steps = Sound(p, "Footsteps");
+		steps.loop = true;
+		steps.volume = 0f;
 		p.AddComponent<AudioListener>();
 
 		Vector3 offset = new Vector3(0f, 20f, -12f);

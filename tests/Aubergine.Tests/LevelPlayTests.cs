@@ -43,8 +43,13 @@ public class LevelPlayTests : Play
 	[Fact]
 	public void AnAxisMovesOnlyTheGroundedPlayerJumpLiftsItGravityLandsItAndFootstepsFollow()
 	{
-		GameObject p = Level();
+		// Still dropping in, the player's looping footsteps are silent.
+		Engine.LoadScene("IntegratedLevel");
+		Frames(10);
+		GameObject p = GameObject.FindWithTag("Player");
 		AudioSource steps = p.GetComponent<AudioSource>();
+		Assert.True(steps.isPlaying && steps.volume == 0f && p.transform.position.y > 2f);
+		Frames(65);
 		Vector3 start = p.transform.position;
 		Assert.Equal(0f, steps.volume);
 		Input.SetAxis("Vertical", 1f);

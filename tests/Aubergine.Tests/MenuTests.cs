@@ -88,20 +88,27 @@ public class MenuTests : Play
 	{
 		Engine.LoadScene("TitleScene");
 		Frames(1);
-		Behaviour root = Camera.main.GetComponent<MenuCameraAnimationScript>();
+		Camera root = Camera.main;
+		Vector3 embark = root.WorldToScreenPoint(GameObject.Find("EMBARK").transform.position);
 		AudioSource click = GameObject.Find("MenuClick").audio;
 		foreach (System.Type type in new[] { typeof(CreditsScript), typeof(HowToPlayScript) }) {
 			Behaviour page = (Behaviour)Object.FindObjectOfType(type);
 			Point(GameObject.Find(type == typeof(CreditsScript) ? "CREDITS" : "HOW TO PLAY").transform.position);
 			Click();
 			Assert.True(page.enabled && !root.enabled);
+			// Two seconds on the page: the words under it are out of reach, EMBARK's place too.
+			Frames(100);
+			Input.SetMousePosition(embark);
+			Click();
+			Assert.Equal("TitleScene", Application.loadedLevelName);
 			click.Stop();
 			Assert.Contains(GUI.drawn, r => r.kind == "Box" && r.rect.width == Screen.width);
 			Rect button = GUI.drawn.Single(r => r.kind == "Button").rect;
-			Input.SetMousePosition(new Vector3(button.x + 5f, Screen.height - button.y - 5f, 0f));
+			Input.SetMousePosition(new Vector3(button.x + 5f, Screen.height - button.y - button.height + 5f, 0f));
 			Click();
 			Assert.False(page.enabled);
 			Assert.True(root.enabled && click.isPlaying);
+			Assert.Empty(Object.FindObjectsOfType(typeof(CreditsScript)).Concat(Object.FindObjectsOfType(typeof(HowToPlayScript))).Where(b => ((Behaviour)b).enabled));
 		}
 		NoErrors();
 	}
