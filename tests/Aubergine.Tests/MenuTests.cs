@@ -108,7 +108,7 @@ public class MenuTests : Play
 			Click();
 			Assert.False(page.enabled);
 			Assert.True(root.enabled && click.isPlaying);
-			Assert.Empty(Object.FindObjectsOfType(typeof(CreditsScript)).Concat(Object.FindObjectsOfType(typeof(HowToPlayScript))).Where(b => ((Behaviour)b).enabled));
+			Assert.DoesNotContain(Object.FindObjectsOfType(typeof(CreditsScript)).Concat(Object.FindObjectsOfType(typeof(HowToPlayScript))), b => ((Behaviour)b).enabled);
 		}
 		NoErrors();
 	}
