@@ -37,13 +37,13 @@ public class CityManagerScript : MonoBehaviour {
         if( playerLocality == -1 ) {
             InitLocality();
         } else {
-            // The reset check runs before the regular update and wins once 5 seconds pass without
-            // a change.
+            // The reset check runs before the regular update once 5 seconds pass without a change,
+            // and the 5 seconds start over whether or not it resets.
             if( resetTimer > 5.0f ) {// Reset if player has moved long distances
                 if( CheckForReset() ) {
                     InitLocality();
-                    resetTimer = 0;
                 }
+                resetTimer = 0;
             }
             else if( updateTimer > 1.0f ) {// Only update once per second
                 // A successful move delays the reset check, since the player is being tracked.

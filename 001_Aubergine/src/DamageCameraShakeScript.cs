@@ -74,9 +74,10 @@ public class DamageCameraShakeScript : MonoBehaviour
 	}
 
 	void ShakeCamera(float damage) {
-		// The rotation is saved again on each hit, so a hit during a shake uses the already
-		// jittered rotation as its base.
-		OriginalRot = MainCam.transform.rotation;
+		// The rotation is saved only when no shake runs, so a hit during a shake keeps the
+		// rotation from before it.
+		if (!Shaking)
+			OriginalRot = MainCam.transform.rotation;
 		ShakeIntensity = 0.10f;
 		ShakeDecay = 0.02f;
 		Shaking = true;

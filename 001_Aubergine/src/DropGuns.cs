@@ -76,7 +76,7 @@ public class DropGuns : MonoBehaviour
 
                 GameObject temp = Instantiate(drop, basePos, Random.rotation) as GameObject;
                 // In debug mode, holding Left Shift picks a main gun and Right Shift a sub gun by
-                // number key, clamped to the list end. With no number pressed the index is -1.
+                // number key, clamped to the list. With no number pressed it is the first.
                 if (debugDrops)
                 {
                     if (Input.GetKey(KeyCode.LeftShift) || Input.GetKey(KeyCode.RightShift))
@@ -105,11 +105,11 @@ public class DropGuns : MonoBehaviour
 
                         if (Input.GetKey(KeyCode.LeftShift))
                         {
-                            temp.GetComponent<GunDrop>().gun = mainGunPrefabs[Mathf.Min(gun, mainGunPrefabs.Count - 1)];
+                            temp.GetComponent<GunDrop>().gun = mainGunPrefabs[Mathf.Clamp(gun, 0, mainGunPrefabs.Count - 1)];
                         }
                         else if (Input.GetKey(KeyCode.RightShift))
                         {
-                            temp.GetComponent<GunDrop>().gun = subGunPrefabs[Mathf.Min(gun, subGunPrefabs.Count - 1)];
+                            temp.GetComponent<GunDrop>().gun = subGunPrefabs[Mathf.Clamp(gun, 0, subGunPrefabs.Count - 1)];
                         }
                         temp.renderer.material.color = Color.yellow;
                         return;

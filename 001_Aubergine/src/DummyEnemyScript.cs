@@ -24,6 +24,7 @@ public class DummyEnemyScript : MonoBehaviour
 				Destroy(gameObject);
 				return;
 			}
+			block.Clear();
 			block.AddFloat("_DissolveFactor", deathTimer);
 			renderer.SetPropertyBlock(block);
 		}

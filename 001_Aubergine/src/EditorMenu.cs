@@ -57,9 +57,10 @@ public class EditorMenu {
 				// One hundredth of the range sets the shown decimals; e.g. 0..2 gives 0.02, or 2
 				// decimals.
 				float resolution = (fmax - fmin) / 100f;
-				// Counts digits after the decimal point in the resolution text.
-				int precision = resolution.ToString().Length -
-								((int)resolution).ToString().Length - 1;
+				// Counts digits after the decimal point in the resolution text; a whole resolution
+				// has none.
+				int precision = Mathf.Max(0, resolution.ToString().Length -
+								((int)resolution).ToString().Length - 1);
 				float maxWidth = GUIStyle.none.CalcSize(
 					new GUIContent((fmax - resolution).ToString())).x;
 				maxTWidth = Mathf.Max(maxTWidth, maxWidth);

@@ -72,6 +72,13 @@ public class EnemyMoveScript : MonoBehaviour
         InitLocalWaypoint();
     }
 
+    // A dead enemy stops listening to the manager.
+    void OnDestroy()
+    {
+        if (cManage != null)
+            cManage.GetComponent<CityManagerScript>().PlayerMovedEvent -= CalculatePath;
+    }
+
     void InitCity()
     {
         CityManagerScript cMan = cManage.GetComponent("CityManagerScript") as CityManagerScript;

@@ -16,10 +16,11 @@ public class GoalScript : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Any collider entering the trigger, not only the player, loads the win level.
+	/// Only the player entering the trigger loads the win level.
 	/// </summary>
 	void OnTriggerEnter(Collider col)
 	{
-		Application.LoadLevel("WinLevel");
+		if (col.tag == "Player")
+			Application.LoadLevel("WinLevel");
 	}
 }

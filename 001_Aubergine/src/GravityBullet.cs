@@ -71,9 +71,10 @@ public class GravityBullet : BulletBase
 			if (hits[i].rigidbody != null)
 			{
 				hits[i].rigidbody.AddExplosionForce(-pullForce, transform.position, Range);
-				// Damage is applied every frame, not scaled by the frame time, and each hit needs
+				// Damage is applied every frame, not scaled by the frame time, to each hit with
 				// a HealthScript.
-				hits[i].gameObject.GetComponent<HealthScript>().TakeDamage(damage);
+				if (hits[i].gameObject.GetComponent<HealthScript>() != null)
+					hits[i].gameObject.GetComponent<HealthScript>().TakeDamage(damage);
 			}
 	}
 	
@@ -148,7 +149,8 @@ public class GravityBullet : BulletBase
 			cam.GetComponent<SwirlScript>().RemoveSwirl(swirl);
 			if (cam.GetComponent<SwirlScript>().swirls.Count == 0)
 			{
-				Destroy(cam.GetComponent<SwirlScript>());
+				// At once, so a bullet fired next makes a new swirl rather than joining this one.
+				DestroyImmediate(cam.GetComponent<SwirlScript>());
 				Destroy(filter);
 				filter = null;
 				listener = null;

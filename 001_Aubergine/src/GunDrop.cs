@@ -47,9 +47,9 @@ public class GunDrop : MonoBehaviour
             transform.Rotate(Angle * Time.deltaTime);
         }
 
-        // Once it stops below y=5 the rigidbody is removed to freeze it in place, and the gravity
-        // step below then stops.
-        if (rigidbody != null && rigidbody.velocity == Vector3.zero)
+        // Once it has fallen and stops below y=5 the rigidbody is removed to freeze it in place,
+        // and the gravity step below then stops.
+        if (rigidbody != null && rigidbody.useGravity && rigidbody.velocity == Vector3.zero)
         {
             if (this.transform.position.y < 5)
             {

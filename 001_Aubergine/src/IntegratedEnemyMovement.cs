@@ -272,11 +272,10 @@ public class IntegratedEnemyMovement : MonoBehaviour
 		playerRef = GameObject.FindGameObjectWithTag("Player");
 		playerTransform = playerRef.transform;
 
-		// NameToLayer gives layer numbers, not bit masks, and raycastMask is never passed to a
-		// raycast.
-		raycastMask = LayerMask.NameToLayer("Enemies");
-		raycastMask |= LayerMask.NameToLayer("GunDrop");
-		raycastMask |= LayerMask.NameToLayer("Bullets");
+		// The layers that LineOfSight sees through.
+		raycastMask = 1 << LayerMask.NameToLayer("Enemies");
+		raycastMask |= 1 << LayerMask.NameToLayer("GunDrop");
+		raycastMask |= 1 << LayerMask.NameToLayer("Bullets");
 		raycastMask |= 1 << 2; // ignore raycast
 	}
 
@@ -379,8 +378,9 @@ public class IntegratedEnemyMovement : MonoBehaviour
 		Vector3 direction = playerTransform.position - myTransform.position;
 		
 		RaycastHit hit;
-		// Only the first hit counts, so any object in between blocks sight.
-		if (Physics.Raycast(myTransform.position, direction.normalized, out hit))
+		// Only the first hit counts, so anything in between blocks sight but enemies, gun drops
+		// and bullets.
+		if (Physics.Raycast(myTransform.position, direction.normalized, out hit, Mathf.Infinity, ~raycastMask))
 		{
 			if (hit.transform.Equals(playerTransform))
 			{

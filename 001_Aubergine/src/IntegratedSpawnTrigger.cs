@@ -20,7 +20,7 @@ public class IntegratedSpawnTrigger : MonoBehaviour
     private delegate void UpdateMethod();
     private UpdateMethod UpdateBehavior;
 
-    private static int waveNumber = 0;
+    internal static int waveNumber = 0;
 
 	// Use this for initialization
 	void Start ()
@@ -53,7 +53,8 @@ public class IntegratedSpawnTrigger : MonoBehaviour
     {
         RNG rng = new RNG((int)Stopwatch.GetTimestamp());
         // waveNumber is static and shared by every trigger, so each trigger that fires queues one
-        // more enemy than the one before: 1, then 2, then 3.
+        // more enemy than the one before: 1, then 2, then 3. SpawnTriggerManager starts it at 0
+        // for each play of the level.
         for (int i = 0; i < waveNumber + 1; i++)
         {
             if (rng.fvalue < 0.5f)

@@ -51,10 +51,9 @@ public class LandMineScript : BulletBase
     hit.GetComponent<HealthScript>().TakeDamage(damage);
   }
   
-  // Plays only when something was caught; the mine is destroyed just after, which can cut the
-  // sound short.
+  // Plays only when something was caught, at the mine's place, so it outlives the mine.
   if (hits.Count() > 0 && audio)
-   audio.Play ();
+   AudioSource.PlayClipAtPoint (audio.clip, transform.position);
   
   Destroy(gameObject);
  }

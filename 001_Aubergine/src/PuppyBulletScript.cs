@@ -151,9 +151,8 @@ public class PuppyBulletScript : BulletBase {
 		        target.rigidbody.velocity = new Vector3(0,0,0);
 
 		        target.GetComponent<HealthScript> ().TakeDamage (damage * Time.deltaTime);
-		        // The budget grows by the fixed step while health drops by the frame step, so the
-		        // two differ whenever the frame rate differs from the physics rate.
-		        damageDone +=  damage * Time.fixedDeltaTime;
+		        // The budget grows by what the target lost this frame.
+		        damageDone +=  damage * Time.deltaTime;
 
 				// Kill enemy if needed
 				if( target.GetComponent<HealthScript>().GetCurrentHealth() <= 0f ) {
@@ -189,11 +188,11 @@ public class PuppyBulletScript : BulletBase {
 
 		float targetDistance = float.PositiveInfinity;
 		// Searches around the puppy but ranks by distance to the owner, so it prefers enemies
-		// threatening the owner.
+		// threatening the owner; only those with health can be drained.
 		Collider[] colliders = Physics.OverlapSphere( transform.position, PuppyRange, enemyMask );
 		foreach( Collider c in colliders ) {
 			float distance = ( c.transform.position - Master.transform.position ).sqrMagnitude;
-			if( distance < targetDistance ) {
+			if( distance < targetDistance && c.GetComponent<HealthScript>() != null ) {
 				targetDistance = distance;
 				target = c.gameObject;
             }

@@ -55,8 +55,8 @@ public class RNG
 	
 	public float fvalue
 	{
-		// value is at most 2^31 - 1, so fvalue lies in [0, 1).
-		get		{ return this.value / 2.1474836E9f; } // 2^31
+		// The top 24 bits of value, which a float holds exactly, so fvalue lies in [0, 1).
+		get		{ return (this.value >> 7) / 16777216f; } // 2^24
 	}
 
 	public int Range(int min, int max)

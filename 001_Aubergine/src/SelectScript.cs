@@ -71,6 +71,8 @@ public class SelectScript : MonoBehaviour {
 			}
 		}
 		
+		// The block is filled afresh each frame, so it holds one colour.
+		matBlock.Clear();
 		matBlock.AddColor ("_Color",currentColor);
 		renderer.SetPropertyBlock (matBlock);
 		

@@ -49,8 +49,9 @@ public class ShockWaveBulletScript : BulletBase
 		if( cam ) {
 			cam.GetComponent<ShockwaveScript>().RemoveWave( wave );
 			if( cam.GetComponent<ShockwaveScript>().waves.Count == 0 ) {
-				// The last wave to go removes the shared effect.
-				Destroy( cam.GetComponent<ShockwaveScript>() );
+				// The last wave to go removes the shared effect at once, so a wave fired next
+				// makes a new one rather than joining the one being removed.
+				DestroyImmediate( cam.GetComponent<ShockwaveScript>() );
 			}
 		}
 	}

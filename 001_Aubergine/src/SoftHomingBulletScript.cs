@@ -45,7 +45,7 @@ public class SoftHomingBulletScript : BulletBase
 
         for (int i = 0; i < enemies.Count; i++)
         {
-            if (Vector3.Distance(closestEnemy, transform.position) < Vector3.Distance(enemies[i].transform.position, transform.position) && Vector3.Dot(transform.forward, closestEnemy.normalized - transform.position) > epsilon)
+            if (Vector3.Distance(enemies[i].transform.position, transform.position) < Vector3.Distance(closestEnemy, transform.position) && Vector3.Dot(transform.forward, enemies[i].transform.position - transform.position) > epsilon)
             {
                 closestEnemy = enemies[i].transform.position;
             }

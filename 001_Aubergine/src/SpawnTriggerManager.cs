@@ -24,17 +24,20 @@ public class SpawnTriggerManager : MonoBehaviour
     void PlaceSpawnTriggers(InitInfo info)
     {
         RNG rng = new RNG((int)Stopwatch.GetTimestamp());
+        // The waves of a new play of the level count from the first again.
+        IntegratedSpawnTrigger.waveNumber = 0;
 
         List<int> used = new List<int>();
         // For example, a saturation of 0.1 over 250 graph nodes places 25 triggers.
         int num = Mathf.FloorToInt(spawnPointSaturation * info.cityGraph.Count);
+        // No more triggers than nodes far enough from the start, so the retries below end.
+        num = Mathf.Min(num, info.cityGraph.Count(w => (info.playerStart - w.p).sqrMagnitude >= minPlayerStartDistance * minPlayerStartDistance));
         for (int i = 0; i < num; i++)
         {
             int index = rng.Range(0, info.cityGraph.Count - 1);
             bool alreadyUsed = used.Contains(index);
             bool tooCloseToStart = (info.playerStart - info.cityGraph[index].p).sqrMagnitude < minPlayerStartDistance * minPlayerStartDistance;
-            // This retries until a node is unused and far enough from the start. If fewer eligible
-            // nodes exist than num, it never ends.
+            // This retries until a node is unused and far enough from the start.
             while (alreadyUsed || tooCloseToStart)
             {
                 index = rng.Range(0, info.cityGraph.Count - 1);

@@ -47,7 +47,8 @@ public class SpreadBulletScript : BulletBase
 		// RaycastAll hits every enemy on the line up to the target, not just the first.
 		RaycastHit[] hits = Physics.RaycastAll( parentGun.transform.position, target - parentGun.transform.position, ( target - parentGun.transform.position ).magnitude, 1 << LayerMask.NameToLayer( "Enemies" ) );
 		foreach( RaycastHit hit in hits ) {
-			hit.collider.GetComponent<HealthScript>().TakeDamage( damage );
+			if( hit.collider.GetComponent<HealthScript>() != null )
+				hit.collider.GetComponent<HealthScript>().TakeDamage( damage );
             hit.collider.rigidbody.AddForce((target - parentGun.transform.position).normalized * knockbackForce);
 		}
 

@@ -8,6 +8,13 @@ public class SpreadGunScript : GunBase
 	public float rateOfFire;
 	private float counter;
 
+	protected override void Update()
+	{
+		base.Update();
+		// Counts down every frame; a press fires only once it is no longer positive.
+		counter -= Time.deltaTime;
+	}
+
 	protected override void OnHoldTrigger()
 	{
 		
@@ -15,9 +22,6 @@ public class SpreadGunScript : GunBase
 
 	protected override void OnPressTrigger()
 	{
-		// The cooldown is reduced only when pressed, not every frame, and counter is never set
-		// after a shot.
-		counter -= Time.deltaTime;
 		if (counter > 0.0f) {
 			return;
 		}
@@ -48,6 +52,9 @@ public class SpreadGunScript : GunBase
 
 			clone.SetTarget(transform.position + targetOffset);
 		}
+
+		// Reload time after each press that fires.
+		counter = rateOfFire;
 
 		// One ammo per press, however many shots it spreads.
 		ammo--;

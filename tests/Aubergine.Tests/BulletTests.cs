@@ -79,10 +79,22 @@ public class BulletTests : Play
 		Assert.True(swirl.swirls[0].radius > 0f && swirl.swirls[0].angle > 0f);
 		Assert.True(inside.transform.position.x < 2.9f && inside.GetCurrentHealth() < 5f);
 		Assert.Equal(5f, outside.GetCurrentHealth());
-		Frames(90);
+		int frames = 0;
+		for (; gun.childBullets.Count > 0; frames++)
+			Frames(1);
+		Assert.InRange(frames, 1, 90);
+		Assert.Null(Camera.main.GetComponent<SwirlScript>());
+		// One fired the next frame swirls on a new effect and pulls an enemy without health too.
+		Rigidbody bare = Scenes.Make("Bare", null, new Vector3(-2f, 0f, 2f)).AddComponent<Rigidbody>();
+		bare.gameObject.layer = LayerMask.NameToLayer("Enemies");
+		Scenes.Box(bare.gameObject, Vector3.one * 0.5f);
+		Armory.Pull("Trigger", 1);
+		Frames(10);
+		Assert.Single(Camera.main.GetComponent<SwirlScript>().swirls);
+		Assert.True(bare.transform.position.x > -2f);
+		Frames(100);
 		Assert.Null(Camera.main.GetComponent<SwirlScript>());
 		Assert.Null(Camera.main.GetComponent<AudioChorusFilter>());
-		Assert.Empty(gun.childBullets);
 		NoErrors();
 	}
 
@@ -169,8 +181,15 @@ public class BulletTests : Play
 		Assert.True(near.StunTimer <= 0f);
 		Assert.InRange(far.StunTimer, 0.1f, 1f);
 		Assert.Single(Camera.main.GetComponent<ShockwaveScript>().waves);
-		Frames(30);
-		Assert.Null(Object.FindObjectOfType(typeof(ShockWaveBulletScript)));
+		int frames = 0;
+		for (; Object.FindObjectOfType(typeof(ShockWaveBulletScript)) != null; frames++)
+			Frames(1);
+		Assert.InRange(frames, 1, 30);
+		Assert.Null(Camera.main.GetComponent<ShockwaveScript>());
+		// A wave fired the next frame shows on a new effect, which goes with it.
+		Armory.Pull("Trigger", 1);
+		Assert.Single(Camera.main.GetComponent<ShockwaveScript>().waves);
+		Frames(100);
 		Assert.Null(Camera.main.GetComponent<ShockwaveScript>());
 		NoErrors();
 	}

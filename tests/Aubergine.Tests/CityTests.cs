@@ -121,12 +121,15 @@ public class CityTests : Play
 	}
 
 	[Fact]
-	public void SingleRoadCityPutsGoalAtTheOtherEnd()
+	public void SingleRoadCityPutsGoalAtTheOtherEndAndNoTriggerNearTheStart()
 	{
-		// Two junctions only: a filament and no cell; the goal must reroll off the spawn.
+		// Two junctions only: a filament and no cell; the goal must reroll off the spawn. Every
+		// waypoint asks for a trigger, but none lies far enough from the start.
 		for (int i = 0; i < 8; i++) {
 			Engine.Reset();
-			RoadSystem roads = City().GetComponent<RoadSystem>();
+			GameObject city = City();
+			city.GetComponent<SpawnTriggerManager>().spawnPointSaturation = 1f;
+			RoadSystem roads = city.GetComponent<RoadSystem>();
 			roads.columns = 2;
 			roads.rows = 1;
 			Frames(1);
@@ -134,6 +137,7 @@ public class CityTests : Play
 			Assert.Empty(roads.roadGraph.cells);
 			Vector3 start = GameObject.FindWithTag("Player").transform.position - 5f * Vector3.up;
 			Assert.Equal(20f, (GameObject.FindWithTag("Goal").transform.position - start).magnitude, 3);
+			Assert.Equal(0, GameObject.Find("SpawnTriggers").transform.childCount);
 			NoErrors();
 		}
 	}

@@ -83,6 +83,11 @@ public class DemoLevelTests : Play
 		Assert.Equal(1, city.GetPlayerLocality());
 		Frames(60);
 		Assert.Equal(3, city.GetPlayerLocality());
+		// Over 5 s in one locality, then a step closer to neighbour 0: still followed.
+		Frames(300);
+		player.transform.position = new Vector3(15f, 0f, -5f);
+		Frames(60);
+		Assert.Equal(0, city.GetPlayerLocality());
 		NoErrors();
 	}
 

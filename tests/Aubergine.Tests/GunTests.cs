@@ -39,18 +39,29 @@ public class GunTests : Play
 	}
 
 	[Fact]
-	public void SpreadBeamHitsAndPushesEveryEnemyOnItsLine()
+	public void SpreadBeamHitsAndPushesEveryEnemyOnItsLineAtItsRateOfFire()
 	{
 		SpreadGunScript gun = Armory.Arm<SpreadGunScript>(Scenes.SpreadGun(), new Vector3(0f, 0f, 10f));
 		gun.numShots = 1;
 		gun.SpreadAngle = 0f;
+		gun.rateOfFire = 0.5f;
 		HealthScript near = Armory.Enemy(new Vector3(0f, 0f, 2f)), far = Armory.Enemy(new Vector3(0f, 0f, 4.5f));
 		HealthScript beyond = Armory.Enemy(new Vector3(0f, 0f, 8f)), aside = Armory.Enemy(new Vector3(3f, 0f, 3f));
+		// Between them on the line, an enemy without health is only pushed.
+		Rigidbody bare = Scenes.Make("Bare", null, new Vector3(0f, 0f, 3.25f)).AddComponent<Rigidbody>();
+		bare.gameObject.layer = LayerMask.NameToLayer("Enemies");
+		Scenes.Box(bare.gameObject, Vector3.one * 0.5f);
 		Armory.Pull("Trigger", 1);
 		Frames(1);
 		Assert.Equal(new[] { 3f, 3f, 5f, 5f }, new[] { near, far, beyond, aside }.Select(e => e.GetCurrentHealth()));
-		Assert.True(near.rigidbody.velocity.z > 0f && far.rigidbody.velocity.z > 0f);
+		Assert.True(bare.velocity.z > 0f && near.rigidbody.velocity.z > 0f && far.rigidbody.velocity.z > 0f);
 		Assert.Equal(19, gun.ammo);
+		// A press within rateOfFire of the shot fires nothing; one after it fires.
+		Armory.Pull("Trigger", 1);
+		Assert.Equal(19, gun.ammo);
+		Frames(25);
+		Armory.Pull("Trigger", 1);
+		Assert.Equal(18, gun.ammo);
 		NoErrors();
 	}
 
@@ -164,6 +175,10 @@ public class GunTests : Play
 		gun.bulletPrefab.GetComponent<PuppyBulletScript>().maxDamage = 1f;
 		// Both are in reach of the puppy; the owner then stands nearer the second.
 		HealthScript nearPuppy = Armory.Enemy(new Vector3(1.2f, 0f, 0f)), nearOwner = Armory.Enemy(new Vector3(0f, 0f, 1.8f));
+		// Nearer the owner still, an enemy without health is passed over.
+		GameObject bare = Scenes.Make("Bare", null, new Vector3(-1f, 0f, 4f));
+		bare.layer = LayerMask.NameToLayer("Enemies");
+		Scenes.Box(bare, Vector3.one * 0.5f);
 		Input.SetButton("Trigger2", true);
 		Frames(1);
 		GameObject.FindWithTag("Player").transform.position = new Vector3(0f, 0f, 4f);

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -221,21 +220,31 @@ public class LevelPlayTests : Play
 	[Fact]
 	public void ASpawnTriggerNearThePlayerSpawnsWaveNumberPlusOneEnemiesOneByOneAndGoes()
 	{
+		// The first trigger of the level queues one enemy, the second two, and a replay of the
+		// level starts from one again.
 		GameObject p = Level();
-		IntegratedSpawnTrigger trigger = (IntegratedSpawnTrigger)Object.FindObjectOfType(typeof(IntegratedSpawnTrigger));
-		// Each queued entry then spawns one enemy, not the swarm's two.
-		trigger.enemyTypes = new List<GameObject> { Scenes.Enemy(), Scenes.Enemy() };
-		int wave = (int)typeof(IntegratedSpawnTrigger).GetField("waveNumber", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-		trigger.transform.position = p.transform.position + new Vector3(5f, 0f, 0f);
-		Frames(1);
-		Assert.True(trigger.audio.isPlaying);
-		Frames(20);
-		Assert.Empty(GameObject.FindGameObjectsWithTag("Enemy"));
-		Frames(10);
-		Assert.Single(GameObject.FindGameObjectsWithTag("Enemy"));
-		Frames(26 * wave + 5);
-		Assert.Equal(wave + 1, GameObject.FindGameObjectsWithTag("Enemy").Length);
-		Assert.True(trigger == null);
+		foreach (int wave in new[] { 0, 1, -1, 0 }) {
+			if (wave < 0) {
+				Application.LoadLevel("IntegratedLevel");
+				Frames(1);
+				p = Level();
+				continue;
+			}
+			int before = GameObject.FindGameObjectsWithTag("Enemy").Length;
+			IntegratedSpawnTrigger trigger = (IntegratedSpawnTrigger)Object.FindObjectOfType(typeof(IntegratedSpawnTrigger));
+			// Each queued entry then spawns one enemy, not the swarm's two.
+			trigger.enemyTypes = new List<GameObject> { Scenes.Enemy(), Scenes.Enemy() };
+			trigger.transform.position = p.transform.position + new Vector3(5f, 0f, 0f);
+			Frames(1);
+			Assert.True(trigger.audio.isPlaying);
+			Frames(20);
+			Assert.Equal(before, GameObject.FindGameObjectsWithTag("Enemy").Length);
+			Frames(10);
+			Assert.Equal(before + 1, GameObject.FindGameObjectsWithTag("Enemy").Length);
+			Frames(26 * wave + 5);
+			Assert.Equal(before + wave + 1, GameObject.FindGameObjectsWithTag("Enemy").Length);
+			Assert.True(trigger == null);
+		}
 		NoErrors();
 	}
 
@@ -246,11 +255,11 @@ public class LevelPlayTests : Play
 		IntegratedSpawnTrigger trigger = (IntegratedSpawnTrigger)Object.FindObjectOfType(typeof(IntegratedSpawnTrigger));
 		trigger.enemyTypes = new List<GameObject> { Scenes.EnemySwarm(), Scenes.EnemySwarm() };
 		trigger.transform.position = p.transform.position + new Vector3(5f, 0f, 0f);
+		Vector3 at = trigger.transform.position;
 		for (int i = 0; i < 40 && GameObject.FindGameObjectsWithTag("Enemy").Length == 0; i++)
 			Frames(1);
 		GameObject[] two = GameObject.FindGameObjectsWithTag("Enemy");
 		Assert.Equal(2, two.Length);
-		Vector3 at = trigger.transform.position;
 		Assert.True((two[0].transform.position + two[1].transform.position) * 0.5f == new Vector3(at.x, 2f, at.z));
 		Assert.Equal(2f, (two[0].transform.position - two[1].transform.position).magnitude, 3);
 		NoErrors();
@@ -271,6 +280,10 @@ public class LevelPlayTests : Play
 			float off = (bearing + 90f - arrow.transform.eulerAngles.y + 720f) % 360f;
 			Assert.True(off < 1f || off > 359f, "off by " + off);
 		}
+		// An enemy in the goal wins nothing.
+		Object.Instantiate(Scenes.Enemy(), goal.transform.position, Quaternion.identity);
+		Frames(2);
+		Assert.Equal("IntegratedLevel", Application.loadedLevelName);
 		p.transform.position = goal.transform.position;
 		Frames(2);
 		Assert.Equal("WinLevel", Application.loadedLevelName);

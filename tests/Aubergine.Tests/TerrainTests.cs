@@ -165,6 +165,21 @@ public class TerrainTests : Play
 		NoErrors();
 	}
 
+	class WideNumber : MonoBehaviour
+	{
+		public float value = 50f;
+		void OnGUI() { EditorMenu.EditNumber<float>(ref value, 0f, 100f, true); }
+	}
+
+	[Fact]
+	public void AnEditorMenuNumberBoxOverAWideRangeShowsAWholeNumber()
+	{
+		Build(() => Scenes.Make("Menu", null, Vector3.zero).AddComponent<WideNumber>());
+		Frames(1);
+		Assert.Equal("50", GUI.drawn.Single(d => d.kind == "TextField").text);
+		NoErrors();
+	}
+
 	[Fact]
 	public void BrushCameraFlies()
 	{
