@@ -389,8 +389,9 @@ public partial class RoadGraph {
 			}
 
 			/// <summary>
-			/// Undoes a previous generation: unlinks every private node, then puts back split
-			/// boundary edges both in the owner's low graph and in this cell's list and boxes.
+			/// Undoes a previous generation: unlinks every private node and street, drops the
+			/// streets and their boxes, then puts back split boundary edges both in the owner's
+			/// low graph and in this cell's list and boxes.
 			/// </summary>
 			public void Clear() {
 				foreach(LowNode n in privateNodes) {
@@ -403,6 +404,12 @@ public partial class RoadGraph {
 					n.GetAdjacent().Clear();
 				}
 				privateNodes.Clear();
+				foreach(LowEdge e in privateEdges) {
+					e.node1.RemoveAdjacent(e.node2);
+					e.node2.RemoveAdjacent(e.node1);
+				}
+				boundingBoxes.RemoveAll(b => privateEdges.Contains(b.edge));
+				privateEdges.Clear();
 				foreach(LowEdge e in removedHighways) {
 					e.node1.AddAdjacent(e.node2);
 					e.node2.AddAdjacent(e.node1);

@@ -58,6 +58,24 @@ public class CityTests : Play
 	}
 
 	[Fact]
+	public void ACellRegeneratedGrowsTheSameStreetsAgain()
+	{
+		GameObject city = City();
+		Frames(1);
+		// Each cell's second growth starts from its boundary alone, as its first did.
+		foreach (RoadGraph.Cell c in city.GetComponent<RoadSystem>().roadGraph.cells) {
+			List<Vector2> streets = c.privateNodes.Select(n => n.position).ToList();
+			int edges = c.privateEdges.Count;
+			int blocks = c.GetBlocks().Count;
+			c.GenerateRoads(true);
+			Assert.Equal(streets, c.privateNodes.Select(n => n.position));
+			Assert.Equal(edges, c.privateEdges.Count);
+			Assert.Equal(blocks, c.GetBlocks().Count);
+		}
+		NoErrors();
+	}
+
+	[Fact]
 	public void PlayerStartsOnAHighNodeFacingTheGoalWithTriggersAway()
 	{
 		GameObject city = City();
