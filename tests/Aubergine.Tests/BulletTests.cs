@@ -85,9 +85,7 @@ public class BulletTests : Play
 		Assert.InRange(frames, 1, 90);
 		Assert.Null(Camera.main.GetComponent<SwirlScript>());
 		// One fired the next frame swirls on a new effect and pulls an enemy without health too.
-		Rigidbody bare = Scenes.Make("Bare", null, new Vector3(-2f, 0f, 2f)).AddComponent<Rigidbody>();
-		bare.gameObject.layer = LayerMask.NameToLayer("Enemies");
-		Scenes.Box(bare.gameObject, Vector3.one * 0.5f);
+		Rigidbody bare = Armory.EnemyWithoutHealth(new Vector3(-2f, 0f, 2f));
 		Armory.Pull("Trigger", 1);
 		Frames(10);
 		Assert.Single(Camera.main.GetComponent<SwirlScript>().swirls);
@@ -95,6 +93,7 @@ public class BulletTests : Play
 		Frames(100);
 		Assert.Null(Camera.main.GetComponent<SwirlScript>());
 		Assert.Null(Camera.main.GetComponent<AudioChorusFilter>());
+		Assert.Empty(gun.childBullets);
 		NoErrors();
 	}
 

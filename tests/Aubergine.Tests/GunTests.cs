@@ -48,9 +48,7 @@ public class GunTests : Play
 		HealthScript near = Armory.Enemy(new Vector3(0f, 0f, 2f)), far = Armory.Enemy(new Vector3(0f, 0f, 4.5f));
 		HealthScript beyond = Armory.Enemy(new Vector3(0f, 0f, 8f)), aside = Armory.Enemy(new Vector3(3f, 0f, 3f));
 		// Between them on the line, an enemy without health is only pushed.
-		Rigidbody bare = Scenes.Make("Bare", null, new Vector3(0f, 0f, 3.25f)).AddComponent<Rigidbody>();
-		bare.gameObject.layer = LayerMask.NameToLayer("Enemies");
-		Scenes.Box(bare.gameObject, Vector3.one * 0.5f);
+		Rigidbody bare = Armory.EnemyWithoutHealth(new Vector3(0f, 0f, 3.25f));
 		Armory.Pull("Trigger", 1);
 		Frames(1);
 		Assert.Equal(new[] { 3f, 3f, 5f, 5f }, new[] { near, far, beyond, aside }.Select(e => e.GetCurrentHealth()));
@@ -176,9 +174,7 @@ public class GunTests : Play
 		// Both are in reach of the puppy; the owner then stands nearer the second.
 		HealthScript nearPuppy = Armory.Enemy(new Vector3(1.2f, 0f, 0f)), nearOwner = Armory.Enemy(new Vector3(0f, 0f, 1.8f));
 		// Nearer the owner still, an enemy without health is passed over.
-		GameObject bare = Scenes.Make("Bare", null, new Vector3(-1f, 0f, 4f));
-		bare.layer = LayerMask.NameToLayer("Enemies");
-		Scenes.Box(bare, Vector3.one * 0.5f);
+		Armory.EnemyWithoutHealth(new Vector3(-1f, 0f, 4f));
 		Input.SetButton("Trigger2", true);
 		Frames(1);
 		GameObject.FindWithTag("Player").transform.position = new Vector3(0f, 0f, 4f);
@@ -245,6 +241,15 @@ internal static class Armory
 	public static HealthScript Enemy(Vector3 at)
 	{
 		return ((GameObject)Object.Instantiate(Scenes.Enemy(), at, Quaternion.identity)).GetComponent<HealthScript>();
+	}
+
+	/// <summary>A body on the Enemies layer without health, at a point.</summary>
+	public static Rigidbody EnemyWithoutHealth(Vector3 at)
+	{
+		Rigidbody bare = Scenes.Make("Bare", null, at).AddComponent<Rigidbody>();
+		bare.gameObject.layer = LayerMask.NameToLayer("Enemies");
+		Scenes.Box(bare.gameObject, Vector3.one * 0.5f);
+		return bare;
 	}
 
 	/// <summary>Holds a trigger button for some frames, then lets it go for one.</summary>

@@ -223,29 +223,31 @@ public class LevelPlayTests : Play
 		// The first trigger of the level queues one enemy, the second two, and a replay of the
 		// level starts from one again.
 		GameObject p = Level();
-		foreach (int wave in new[] { 0, 1, -1, 0 }) {
-			if (wave < 0) {
-				Application.LoadLevel("IntegratedLevel");
-				Frames(1);
-				p = Level();
-				continue;
-			}
-			int before = GameObject.FindGameObjectsWithTag("Enemy").Length;
-			IntegratedSpawnTrigger trigger = (IntegratedSpawnTrigger)Object.FindObjectOfType(typeof(IntegratedSpawnTrigger));
-			// Each queued entry then spawns one enemy, not the swarm's two.
-			trigger.enemyTypes = new List<GameObject> { Scenes.Enemy(), Scenes.Enemy() };
-			trigger.transform.position = p.transform.position + new Vector3(5f, 0f, 0f);
-			Frames(1);
-			Assert.True(trigger.audio.isPlaying);
-			Frames(20);
-			Assert.Equal(before, GameObject.FindGameObjectsWithTag("Enemy").Length);
-			Frames(10);
-			Assert.Equal(before + 1, GameObject.FindGameObjectsWithTag("Enemy").Length);
-			Frames(26 * wave + 5);
-			Assert.Equal(before + wave + 1, GameObject.FindGameObjectsWithTag("Enemy").Length);
-			Assert.True(trigger == null);
-		}
+		Wave(p, 0);
+		Wave(p, 1);
+		Application.LoadLevel("IntegratedLevel");
+		Frames(1);
+		Wave(Level(), 0);
 		NoErrors();
+	}
+
+	/// <summary>Brings a trigger near the player and checks that it spawns wave + 1 enemies one by one and goes.</summary>
+	static void Wave(GameObject p, int wave)
+	{
+		int before = GameObject.FindGameObjectsWithTag("Enemy").Length;
+		IntegratedSpawnTrigger trigger = (IntegratedSpawnTrigger)Object.FindObjectOfType(typeof(IntegratedSpawnTrigger));
+		// Each queued entry then spawns one enemy, not the swarm's two.
+		trigger.enemyTypes = new List<GameObject> { Scenes.Enemy(), Scenes.Enemy() };
+		trigger.transform.position = p.transform.position + new Vector3(5f, 0f, 0f);
+		Frames(1);
+		Assert.True(trigger.audio.isPlaying);
+		Frames(20);
+		Assert.Equal(before, GameObject.FindGameObjectsWithTag("Enemy").Length);
+		Frames(10);
+		Assert.Equal(before + 1, GameObject.FindGameObjectsWithTag("Enemy").Length);
+		Frames(26 * wave + 5);
+		Assert.Equal(before + wave + 1, GameObject.FindGameObjectsWithTag("Enemy").Length);
+		Assert.True(trigger == null);
 	}
 
 	[Fact]
